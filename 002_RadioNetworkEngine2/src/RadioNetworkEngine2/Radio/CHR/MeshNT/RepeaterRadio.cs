@@ -1,0 +1,23 @@
+using System;
+
+
+
+
+
+
+
+
+namespace DalleTro.RadioNetworkEngine
+
+{
+[Serializable]
+
+public class RepeaterRadio : BaseRadio
+{
+
+    public RepeaterRadio()
+        : base()
+    {
+    }
+}
+}
