@@ -14,6 +14,7 @@ using GMap.NET.WindowsForms.Markers;
 using GMap.NET.WindowsForms.ToolTips;
 
 using DalleTro.RadioNetworkEngine;
+using MRULib;
 
 namespace DalleTro.RadioNetworkEditor
 {
@@ -572,7 +573,7 @@ namespace DalleTro.RadioNetworkEditor
                 {
                     if (_radioTasks[i].TaskId == taskId)
                     {
-                        if (_radioTasks[i].State != RadioTask.TaskState.STATE_RUNNING)
+                        if (_radioTasks[i].State != RadioTask.TaskState.Processing)
                         {
                             _radioTasks.RemoveAt(i);
                         }
@@ -675,7 +676,7 @@ namespace DalleTro.RadioNetworkEditor
             //define a task
             BaseRadio br1 = new BaseRadio();
             br1.RadioNetwork = radioNetwork;
-            RadioTask rt = new RadioTask(br1, RadioTask.TaskType.TT_NETWORK_SCAN);
+            RadioTask rt = new RadioTask(br1, RadioTask.TaskType.NetworkScan);
 
             if (radioNetwork._RadioTemplate.UseSnmp)
                 rt.TaskObject = _subTemplates;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using DalleTro.RadioNetworkEngine;
-using mbrSharpLib;
 using mbrPropertyGrid;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
@@ -17,7 +16,6 @@ using Crownwood.Magic.Common;
 using Crownwood.Magic.Controls;
 using Crownwood.Magic.Docking;
 using Crownwood.Magic.Menus;
-using MenuImageLib;
 
 using GMap.NET;
 using GMap.NET.Internals;
@@ -25,6 +23,8 @@ using GMap.NET.MapProviders;
 using GMap.NET.WindowsForms;
 using GMap.NET.WindowsForms.Markers;
 using GMap.NET.WindowsForms.ToolTips;
+using MRULib;
+using DalleTro.RadioNetworkEditor.Properties;
 
 namespace DalleTro.RadioNetworkEditor
 {

@@ -22,6 +22,7 @@ using MHSTerminal;
 
 using TabControl = Crownwood.Magic.Controls.TabControl;
 using TabPage = Crownwood.Magic.Controls.TabPage;
+using MRULib;
 
 namespace DalleTro.RadioNetworkEditor
 {

@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Collections.Generic;
 
-using MagicLibrary;
 using DalleTro.RadioNetworkEngine;
 
 using mbrPropertyGrid;

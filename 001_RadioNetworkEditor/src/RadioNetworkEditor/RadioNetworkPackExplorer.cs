@@ -11,18 +11,10 @@ using System.Threading;
 using Crownwood.Magic.Docking;
 using Crownwood.Magic.Common;
 using Crownwood.Magic.Menus;
-using Crownwood.Magic.Plotter.Controls;
-using Crownwood.Magic.Plotter.Plugins;
 using Crownwood.Magic.Collections;
 using DalleTro.RadioNetworkEngine;
-using DalleTro.RadioNetworkEngine.PicoRadioInterface;
-using DalleTro.RadioNetworkEngine.PicoRadioInterface.PicoDefinition;
-using DalleTro.RadioNetworkEngine.PicoRadioInterface.PicoQueryResponse;
-using DalleTro.RadioNetworkEngine.Definition;
-using DalleTro.RadioNetworkEngine.MonitorEvent;
-using Terminal;
 using ZedGraph;
-using mbrUtilities;
+using DalleTro.RadioNetworkEditor.Properties;
 #endregion
 
 namespace DalleTro.RadioNetworkEditor
@@ -100,7 +92,7 @@ namespace DalleTro.RadioNetworkEditor
                         return;
                     }
 
-                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.SET_RADIO_ALL);
+                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.UploadRadioSettings);
                     _MainForm.AddRadioTask(task);
                 }
             }
@@ -114,7 +106,7 @@ namespace DalleTro.RadioNetworkEditor
                 RadioNetworkObject radio = node.Tag as RadioNetworkObject;
                 if (radio != null)
                 {
-                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.READ_RADIO);
+                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.ReadRadioSettings);
                     _MainForm.AddRadioTask(task);
                 }
             }
@@ -136,7 +128,7 @@ namespace DalleTro.RadioNetworkEditor
                         }
                     }
 
-                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.PROGRAM_RADIO);
+                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.UploadRadioSettings);
                     _MainForm.AddRadioTask(task);
                 }
             }
@@ -163,7 +155,7 @@ namespace DalleTro.RadioNetworkEditor
                         Settings.Default.InitialDir = Path.GetDirectoryName(fileName);
                         Settings.Default.Save();
 
-                        RadioTask task = new RadioTask(radio, RadioTask.TaskType.UPGRADE_RADIO);
+                        RadioTask task = new RadioTask(radio, RadioTask.TaskType.UpgradeFirmware);
                         task.TaskObject = fileName;
                         _MainForm.AddRadioTask(task);
                     }
@@ -179,7 +171,7 @@ namespace DalleTro.RadioNetworkEditor
                 RadioNetworkObject radio = node.Tag as RadioNetworkObject;
                 if (radio != null)
                 {
-                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.RESET_RADIO);
+                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.ResetRadio);
                     _MainForm.AddRadioTask(task);
                 }
             }

@@ -35,7 +35,7 @@ namespace DalleTro.RadioNetworkEditor
         {
             InitializeComponent();
             _coordinateFormat = coordinateFormat;
-            if (_coordinateFormat == COORDINATE_FORMAT.DECIMAL_DEGREES)
+            if (_coordinateFormat == COORDINATE_FORMAT.D)
             {
                 // hide DMS controls
                 txtLatDeg.Visible = false;
@@ -121,7 +121,7 @@ namespace DalleTro.RadioNetworkEditor
             if (this.Tag is RadioNetworkObject)
             {
                 RadioNetworkObject rno = this.Tag as RadioNetworkObject;
-                if (_coordinateFormat == COORDINATE_FORMAT.DECIMAL_DEGREES)
+                if (_coordinateFormat == COORDINATE_FORMAT.D)
                 {
                     rno.Latitude = double.Parse(txtLat.Text);
                     rno.Longitude = double.Parse(txtLng.Text);

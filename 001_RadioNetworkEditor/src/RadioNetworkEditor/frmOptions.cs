@@ -20,7 +20,7 @@ namespace DalleTro.RadioNetworkEditor
             else
                 rbD.Checked = true;
 
-            if (m_options.DistanceFormat == DISTANCE_FORMAT.Miles)
+            if (m_options.DistanceFormat == DISTANCE_FORMAT.MILES)
                 rbMiles.Checked = true;
             else
                 rbKms.Checked = true;
@@ -60,9 +60,9 @@ namespace DalleTro.RadioNetworkEditor
                 m_options.CoordinateFormat = COORDINATE_FORMAT.D;
 
             if (rbMiles.Checked)
-                m_options.DistanceFormat = DISTANCE_FORMAT.Miles;
+                m_options.DistanceFormat = DISTANCE_FORMAT.MILES;
             else
-                m_options.DistanceFormat = DISTANCE_FORMAT.Kms;
+                m_options.DistanceFormat = DISTANCE_FORMAT.KMS;
 
             m_options.ShowOtherNetworks = chkShowOtherNetworks.Checked;
 

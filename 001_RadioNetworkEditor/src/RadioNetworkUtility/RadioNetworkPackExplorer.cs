@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using DalleTro.RadioNetworkEngine;
 using System.IO;
+using DalleTro.RadioNetworkEditor.Properties;
 #endregion
 
 

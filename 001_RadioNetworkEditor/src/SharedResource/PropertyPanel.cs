@@ -146,7 +146,7 @@ namespace DalleTro.RadioNetworkEditor
             {
                 if (item.visible && item.IsNetworkLevel)
                 {
-                    if (item.AttributeType == RadioAttribute.AttributeTypeEnum.INT)
+                    if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_INT)
                     {
                         if (item.MaxValue > ushort.MaxValue)
                         {
@@ -169,7 +169,7 @@ namespace DalleTro.RadioNetworkEditor
                             this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, propIn32);
                         }
                     }
-                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.STRING)
+                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRING)
                     {
                         // Add Property items
                         PropStr = new PropertyItemString(item.DisplayCaption, "", "");
@@ -180,7 +180,7 @@ namespace DalleTro.RadioNetworkEditor
                         PropStr.ValueChanged += new PropertyItemString.ValueChangedHandle(this._StringPropertyValue_Changed);
                         this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, PropStr);
                     }
-                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.LIST)
+                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_COMBO)
                     {
                         Serial_Ports = "";
                         RadioAttributeOption[] radioChoice = item.OptionList.ToArray(typeof(RadioAttributeOption)) as RadioAttributeOption[];
@@ -207,7 +207,7 @@ namespace DalleTro.RadioNetworkEditor
                         }
                         this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, propDrop);
                     }
-                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.ADDRESS)
+                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_HEX)
                     {
                         // Add Property items
                         PropStr = new PropertyItemString(item.DisplayCaption, "", "");
@@ -246,7 +246,7 @@ namespace DalleTro.RadioNetworkEditor
                     continue;
                 if (radio is RemoteRadio && item.RemoteDisabled)
                     continue;
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.INT)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_INT)
                 {
                     if (item.MaxValue > ushort.MaxValue)
                     {
@@ -271,7 +271,7 @@ namespace DalleTro.RadioNetworkEditor
                         this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, propInt32);
                     }
                 }
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.STRING)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRING)
                 {
                     // Add Property items
                     PropertyItemString PropStr = new PropertyItemString(item.DisplayCaption, item.DefaultValue, "");
@@ -282,7 +282,7 @@ namespace DalleTro.RadioNetworkEditor
                     PropStr.ValueChanged += new PropertyItemString.ValueChangedHandle(this._StringPropertyValue_Changed);
                     this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, PropStr);
                 }
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.LIST)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_COMBO)
                 {
                     // Add Property items
                     string PropList = "";
@@ -404,7 +404,7 @@ namespace DalleTro.RadioNetworkEditor
                 RadioAttribute item = (RadioAttribute)PointerTemp;
                 if (!item.visible)
                     continue;
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.INT)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_INT)
                 {
                     // Add Property items
                     PropertyItemInt32 propInt32 = new PropertyItemInt32(item.DisplayCaption, Convert.ToInt32(item.DefaultValue));
@@ -415,7 +415,7 @@ namespace DalleTro.RadioNetworkEditor
                     propInt32.ValueChanged += new PropertyItemInt32.ValueChangedHandle(this._IntPropertyValue_Changed);
                     this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, propInt32);
                 }
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.STRING)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRING)
                 {
                     // Add Property items
                     PropStr = new PropertyItemString(item.DisplayCaption, item.DefaultValue, "");
@@ -426,7 +426,7 @@ namespace DalleTro.RadioNetworkEditor
                     PropStr.ValueChanged += new PropertyItemString.ValueChangedHandle(this._StringPropertyValue_Changed);
                     this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, PropStr);
                 }
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.LIST)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_COMBO)
                 {
                     // Add Property items
                     string PropList = "";
@@ -455,7 +455,7 @@ namespace DalleTro.RadioNetworkEditor
                     RadioAttribute item = (RadioAttribute)PointerTemp;
                     if (!item.visible)
                         continue;
-                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.INT)
+                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_INT)
                     {
                         // Add Property items
                         PropertyItemInt32 propInt32 = new PropertyItemInt32(item.DisplayCaption, Convert.ToInt32(item.DefaultValue));
@@ -466,7 +466,7 @@ namespace DalleTro.RadioNetworkEditor
                         propInt32.ValueChanged += new PropertyItemInt32.ValueChangedHandle(this._IntPropertyValue_Changed);
                         this._PropertyGrid.ItemAdd(catKey, item.AttributeName, propInt32);
                     }
-                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.STRING)
+                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRING)
                     {
                         // Add Property items
                         PropStr = new PropertyItemString(item.DisplayCaption, item.DefaultValue, "");
@@ -477,7 +477,7 @@ namespace DalleTro.RadioNetworkEditor
                         PropStr.ValueChanged += new PropertyItemString.ValueChangedHandle(this._StringPropertyValue_Changed);
                         this._PropertyGrid.ItemAdd(catKey, item.AttributeName, PropStr);
                     }
-                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.LIST)
+                    else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_COMBO)
                     {
                         // Add Property items
                         string PropList = "";
@@ -523,7 +523,7 @@ namespace DalleTro.RadioNetworkEditor
                         continue;
                     if (4 == item.Shown && radio.RadioNetwork.ModemType != "Freq Hop 900MHz") continue;
                 }
-                if (item.AttributeType == RadioAttribute.AttributeTypeEnum.STRUCT)
+                if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRUCT)
                 {
                     if (item.visible)
                     {
@@ -553,7 +553,7 @@ namespace DalleTro.RadioNetworkEditor
                     if (!item.visible)
                         continue;
                 }
-                if (item.AttributeType == RadioAttribute.AttributeTypeEnum.INT)
+                if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_INT)
                 {
                     if (item.MaxValue > ushort.MaxValue)
                     {
@@ -579,7 +579,7 @@ namespace DalleTro.RadioNetworkEditor
                         this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, propInt32);
                     }
                 }
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.STRING)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRING)
                 {
                     // Add Property items
                     PropertyItemString PropStr = new PropertyItemString(item.DisplayCaption, item.DefaultValue, "");
@@ -591,7 +591,7 @@ namespace DalleTro.RadioNetworkEditor
                     PropStr.ValueChanged += new PropertyItemString.ValueChangedHandle(this._StringPropertyValue_Changed);
                     this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, PropStr);
                 }
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.LIST)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_COMBO)
                 {
                     // Add Property items
                     string PropList = "";
@@ -611,7 +611,7 @@ namespace DalleTro.RadioNetworkEditor
                     propDrop.ValueChanged += new PropertyItemString.ValueChangedHandle(this._StringPropertyValue_Changed);
                     this._PropertyGrid.ItemAdd(item.Category, item.AttributeName, propDrop);
                 }
-                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.ADDRESS)
+                else if (item.AttributeType == RadioAttribute.AttributeTypeEnum.A_HEX)
                 {
                     // Add Property items
                     PropertyItemString PropStr = new PropertyItemString(item.DisplayCaption, item.DefaultValue, "");
@@ -729,8 +729,8 @@ namespace DalleTro.RadioNetworkEditor
                     if (ValueKey.Contains("NetworkType") || ValueKey.Contains("LinkRate"))
                     {
                         bool isp2p = radioNetwork.IsPoint2Point;
-                        bool is9k6Rate = radioNetwork.SelectedDefaultModel == RadioNetwork.DEFAULT_MODEL.MF_Hopping_Rate_9k6 ||
-                                radioNetwork.SelectedDefaultModel == RadioNetwork.DEFAULT_MODEL.ADF_Hopping_Rate_9k6;
+                        bool is9k6Rate = radioNetwork.SelectedDefaultModel == RadioNetwork.DEFAULT_MODEL.SLOWMODE_POINT_MULTI ||
+                                radioNetwork.SelectedDefaultModel == RadioNetwork.DEFAULT_MODEL.SLOWMODE_POINT_POINT;
                         if (ValueKey.Contains("NetworkType"))
                             isp2p = value == "Point_Point";
                         else if (ValueKey.Contains("LinkRate"))
@@ -763,22 +763,22 @@ namespace DalleTro.RadioNetworkEditor
                         {
                             if (is9k6Rate)
                             {
-                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.ADF_Hopping_Rate_9k6;
+                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.SLOWMODE_POINT_POINT;
                             }
                             else
                             {
-                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.UFF_Hopping_Rate_38k;
+                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.NORMAL_POINT_POINT;
                             }
                         }
                         else
                         {
                             if (is9k6Rate)
                             {
-                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.MF_Hopping_Rate_9k6;
+                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.SLOWMODE_POINT_MULTI;
                             }
                             else
                             {
-                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.MF_Hopping_Rate_38k;
+                                radioNetwork.SelectedDefaultModel = RadioNetwork.DEFAULT_MODEL.NORMAL_POINT_MULTI;
                             }
                         }
                     }
@@ -1031,7 +1031,7 @@ namespace DalleTro.RadioNetworkEditor
                 {
                     RadioNetworkObject radio = SelectedObject as RadioNetworkObject;
 
-                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.READ_ATTRIBUTE);
+                    RadioTask task = new RadioTask(radio, RadioTask.TaskType.ReadAttribute);
                     if (_PropertyGrid.SelectedItem.TemplateAttribute.ParentAttribute != null)
                     {
                         foreach (RadioAttribute radioAttribute in radio.RadioNetwork._RadioTemplate.RadioAttributes)
@@ -1079,7 +1079,7 @@ namespace DalleTro.RadioNetworkEditor
                     }
                     if (bOK)
                     {
-                        RadioTask task = new RadioTask(radio, RadioTask.TaskType.WRITE_ATTRIBUTE, origUA);
+                        RadioTask task = new RadioTask(radio, RadioTask.TaskType.UploadAttribute, origUA);
                         task.TaskObject = _PropertyGrid.SelectedItem.TemplateAttribute;
                         this._MainForm.AddRadioTask(task);
                     }

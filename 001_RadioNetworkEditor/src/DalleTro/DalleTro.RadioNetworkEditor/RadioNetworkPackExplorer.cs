@@ -6,7 +6,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using DalleTro.RadioNetworkEngine;
 using System.IO;
-using DalleTro.RadioNetworkEngine.Protocol;
+using DalleTro.RadioNetworkEditor.Properties;
 
 
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using DalleTro.RadioNetworkEditor.Properties;
 
 namespace DalleTro.RadioNetworkEditor
 {
@@ -91,7 +92,7 @@ namespace DalleTro.RadioNetworkEditor
 						// Now tell master to save the data mask
 						if (m != null)
 						{
-							radioTask = new DalleTro.RadioNetworkEngine.RadioTask(m, RadioNetworkEngine.RadioTask.TaskType.SaveOEM);
+							radioTask = new DalleTro.RadioNetworkEngine.RadioTask(m, RadioNetworkEngine.RadioTask.TaskType.UploadDataMaskToAll);
 
 							radioTask.TaskObject = radioAttribute;
 							_MainForm.AddRadioTask(radioTask);
@@ -134,7 +135,7 @@ namespace DalleTro.RadioNetworkEditor
 						// Now tell master to check the registrations
 						if (m != null)
 						{
-							radioTask = new DalleTro.RadioNetworkEngine.RadioTask(m, RadioNetworkEngine.RadioTask.TaskType.CheckRegistrations);
+							radioTask = new DalleTro.RadioNetworkEngine.RadioTask(m, RadioNetworkEngine.RadioTask.TaskType.UploadRepeaterRegistratiosToAll);
 							_MainForm.AddRadioTask(radioTask);
 						}
                     }
@@ -172,7 +173,7 @@ namespace DalleTro.RadioNetworkEditor
                                 if (rno is DalleTro.RadioNetworkEngine.BasePicoRadio)
                                 {
 
-                                    radioTask = new DalleTro.RadioNetworkEngine.RadioTask(rno, RadioNetworkEngine.RadioTask.TaskType.Program);
+                                    radioTask = new DalleTro.RadioNetworkEngine.RadioTask(rno, RadioNetworkEngine.RadioTask.TaskType.UploadRadioSettings);
 
                                     _MainForm.AddRadioTask(radioTask);
                                 }
@@ -237,7 +238,7 @@ namespace DalleTro.RadioNetworkEditor
         private void AddProgramRadioTask(DalleTro.RadioNetworkEngine.BaseRadio radio)
         {
             DalleTro.RadioNetworkEngine.RadioTask r;
-            r = new DalleTro.RadioNetworkEngine.RadioTask(radio, RadioNetworkEngine.RadioTask.TaskType.Program);
+            r = new DalleTro.RadioNetworkEngine.RadioTask(radio, RadioNetworkEngine.RadioTask.TaskType.UploadRadioSettings);
             _MainForm.AddRadioTask(r);
         }
 
@@ -268,7 +269,7 @@ namespace DalleTro.RadioNetworkEditor
                                 rno = (RadioNetworkEngine.RadioNetworkObject)castedRno;
                                 if (rno is DalleTro.RadioNetworkEngine.BasePicoRadio)
                                 {
-                                    radioTask = new DalleTro.RadioNetworkEngine.RadioTask(rno, RadioNetworkEngine.RadioTask.TaskType.Read);
+                                    radioTask = new DalleTro.RadioNetworkEngine.RadioTask(rno, RadioNetworkEngine.RadioTask.TaskType.ReadRadioSettings);
                                     _MainForm.AddRadioTask(radioTask);
                                 }
                             }
@@ -331,7 +332,7 @@ namespace DalleTro.RadioNetworkEditor
         private void AddReadRadioTask(DalleTro.RadioNetworkEngine.BaseRadio radio)
         {
             DalleTro.RadioNetworkEngine.RadioTask r;
-            r = new DalleTro.RadioNetworkEngine.RadioTask(radio, RadioNetworkEngine.RadioTask.TaskType.Read);
+            r = new DalleTro.RadioNetworkEngine.RadioTask(radio, RadioNetworkEngine.RadioTask.TaskType.ReadRadioSettings);
             _MainForm.AddRadioTask(r);
         }
 
@@ -386,7 +387,7 @@ namespace DalleTro.RadioNetworkEditor
                                     if (radioNet.RadioNetworkObjects[0] is RadioNetworkEngine.BasePicoRadio)
                                     {
                                         
-                                        radioTask = new DalleTro.RadioNetworkEngine.RadioTask(radioNet.RadioNetworkObjects[0], RadioNetworkEngine.RadioTask.TaskType.UpgradeFirmwareMaster);
+                                        radioTask = new DalleTro.RadioNetworkEngine.RadioTask(radioNet.RadioNetworkObjects[0], RadioNetworkEngine.RadioTask.TaskType.GlobalUpgradeFirmware);
                                         radioTask.TaskObject = filename;
                                         _MainForm.AddRadioTask(radioTask);
                                     }
@@ -839,7 +840,7 @@ namespace DalleTro.RadioNetworkEditor
 
                     if (nobj is DalleTro.RadioNetworkEngine.BasePicoRadio)
                     {
-                        newRadioTask = new DalleTro.RadioNetworkEngine.RadioTask(nobj, RadioNetworkEngine.RadioTask.TaskType.RunCommand);
+                        newRadioTask = new DalleTro.RadioNetworkEngine.RadioTask(nobj, RadioNetworkEngine.RadioTask.TaskType.ClearStatistics);
                         _MainForm.AddRadioTask(newRadioTask);
                     }
                 }

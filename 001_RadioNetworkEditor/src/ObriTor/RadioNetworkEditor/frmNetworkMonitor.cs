@@ -63,7 +63,7 @@ namespace DalleTro.RadioNetworkEditor
                     continue;
                 }
 
-                if (m_radioNetwork.SerialMethod == RadioNetworkEngine.CommunicationMethod.Serial)
+                if (m_radioNetwork.SerialMethod == RadioNetworkEngine.CommunicationMethod.DIAGNOSTIC_PORT)
                 {
                     m_comport = new SerialPort();
                     m_comport.PortName = m_radioNetwork.SerialPort.ToString();
@@ -95,7 +95,7 @@ namespace DalleTro.RadioNetworkEditor
                         this.Close();
                     }
                 }
-                else if (m_radioNetwork.SerialMethod == RadioNetworkEngine.CommunicationMethod.Tcp)
+                else if (m_radioNetwork.SerialMethod == RadioNetworkEngine.CommunicationMethod.IP_DIAGNOSTIC)
                 {
                     m_tcpclnt = new TcpClient();
 

@@ -229,11 +229,11 @@ namespace DalleTro.RadioNetworkEditor
                         ListViewItem item = new ListViewItem(rt.Radio.ID);
                         item.SubItems.Add(rt.RadioNetwork.Name);
                         this.UpdateListViewItemDisplay(rt.State, item);
-                        if (rt.Task == RadioNetworkEngine.RadioTask.TaskType.ProgRadio || rt.Task == RadioNetworkEngine.RadioTask.TaskType.Firmware)
+                        if (rt.Task == RadioNetworkEngine.RadioTask.TaskType.GlobalUpgradeFirmware || rt.Task == RadioNetworkEngine.RadioTask.TaskType.UpgradeFirmware)
                         {
                             item.SubItems.Add(String.Format("{0} : {1}", rt.Task, Path.GetFileName(rt.TaskObject as string)));
                         }
-                        else if (rt.Task == RadioNetworkEngine.RadioTask.TaskType.BroadcastBatchChange || rt.Task == RadioNetworkEngine.RadioTask.TaskType.BroadcastAttributeChange)
+                        else if (rt.Task == RadioNetworkEngine.RadioTask.TaskType.ReadAttribute || rt.Task == RadioNetworkEngine.RadioTask.TaskType.UploadAttribute)
                         {
                             if (rt.TaskObject != null)
                                 item.SubItems.Add(String.Format("{0} : {1}", rt.Task, (rt.TaskObject as RadioNetworkEngine.RadioAttribute).DisplayCaption));
@@ -298,19 +298,19 @@ namespace DalleTro.RadioNetworkEditor
         }
         private void UpdateListViewItemDisplay(RadioNetworkEngine.RadioTask.TaskState state, ListViewItem lvi)
         {
-            if (state == RadioNetworkEngine.RadioTask.TaskState.Running)
+            if (state == RadioNetworkEngine.RadioTask.TaskState.Processing)
             {
                 if (lvi.Font.Style.CompareTo(_listView.Font.Style) == 0)
                     lvi.EnsureVisible();
                 Font boldFont = new Font(lvi.Font, FontStyle.Bold);
                 lvi.Font = boldFont;
             }
-            else if (state == RadioNetworkEngine.RadioTask.TaskState.Completed)
+            else if (state == RadioNetworkEngine.RadioTask.TaskState.Processed)
             {
                 lvi.ForeColor = Color.Green;
                 lvi.Font = _listView.Font;
             }
-            else if (state == RadioNetworkEngine.RadioTask.TaskState.Fault || state == RadioNetworkEngine.RadioTask.TaskState.Cancelled)
+            else if (state == RadioNetworkEngine.RadioTask.TaskState.Failed || state == RadioNetworkEngine.RadioTask.TaskState.Aborted)
             {
                 lvi.ForeColor = Color.Red;
                 lvi.Font = _listView.Font;
@@ -340,7 +340,7 @@ namespace DalleTro.RadioNetworkEditor
             {
                 for (int I = _radioTasks.Count - 1; I >= 0; I--)
                 {
-                    if (_radioTasks[I].State == RadioNetworkEngine.RadioTask.TaskState.Completed)
+                    if (_radioTasks[I].State == RadioNetworkEngine.RadioTask.TaskState.Processed)
                     {
                         _radioTasks.RemoveAt(I);
                         removed = true;

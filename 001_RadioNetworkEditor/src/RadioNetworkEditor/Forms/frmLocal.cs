@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 using DalleTro.RadioNetworkEngine;
 using System.Threading;
+using DalleTro.RadioNetworkEditor.Properties;
 
 namespace DalleTro.RadioNetworkEditor
 {
@@ -38,7 +39,7 @@ namespace DalleTro.RadioNetworkEditor
 			m_radio.RadioNetwork = m_radioNetwork;
 			Utils.GetVitalKeys(m_radio);
 
-			if (m_radioNetwork.SerialMethod == CommunicationMethod.TcpServer)
+			if (m_radioNetwork.SerialMethod == CommunicationMethod.IP_DIAGNOSTIC)
 				Text = string.Format("Local Radio on {0}:{1}", m_radioNetwork.IpAddress, m_radioNetwork.IpPort);
 			else
 				Text = string.Format("Local Radio on {0}", m_radioNetwork.SerialPort);
@@ -122,7 +123,7 @@ namespace DalleTro.RadioNetworkEditor
 					}
 				}
 
-				if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.TypeStruct)
+				if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRUCT)
 				{
 					if (radioAttribute.visible)
 					{
@@ -145,7 +146,7 @@ namespace DalleTro.RadioNetworkEditor
 						propertyGrid.ItemAdd(attr.Category, attr.AttributeName, subAttr);
 					}
 				}
-				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.TypeInt)
+				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.A_INT)
 				{
 					if (radioAttribute.MaxValue > 0xFFFF)
 					{
@@ -166,7 +167,7 @@ namespace DalleTro.RadioNetworkEditor
 						propertyGrid.ItemAdd(radioAttribute.Category, radioAttribute.AttributeName, defItem);
 					}
 				}
-				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.TypeString)
+				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.A_STRING)
 				{
 					mbrPropertyGrid.PropertyItemString defItem = new mbrPropertyGrid.PropertyItemString(radioAttribute.DisplayCaption, "", "");
 					defItem.HelpCaption = radioAttribute.DisplayCaption;
@@ -175,7 +176,7 @@ namespace DalleTro.RadioNetworkEditor
 					defItem.TemplateAttribute = radioAttribute;
 					propertyGrid.ItemAdd(radioAttribute.Category, radioAttribute.AttributeName, defItem);
 				}
-				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.TypeList)
+				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.A_COMBO)
 				{
 					dropDownList = "";
 					RadioAttributeOption[] options = (RadioAttributeOption[])radioAttribute.OptionList.ToArray(typeof(RadioAttributeOption));
@@ -198,7 +199,7 @@ namespace DalleTro.RadioNetworkEditor
 					defItem.TemplateAttribute = radioAttribute;
 					propertyGrid.ItemAdd(radioAttribute.Category, radioAttribute.AttributeName, defItem);
 				}
-				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.TypeHex)
+				else if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.A_HEX)
 				{
 					mbrPropertyGrid.PropertyItemString defItem = new mbrPropertyGrid.PropertyItemString(radioAttribute.DisplayCaption, "", "");
 					defItem.HelpCaption = radioAttribute.DisplayCaption;
@@ -281,7 +282,7 @@ namespace DalleTro.RadioNetworkEditor
 							m_radio.CustomizedAttribute[radioAttribute.AttributeName] = tempValue;
 						else
 						{
-							if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.TypeInt)
+							if (radioAttribute.AttributeType == RadioAttribute.AttributeTypeEnum.A_INT)
 								m_radio.CustomizedAttribute[radioAttribute.AttributeName] = "0";
 							else
 								m_radio.CustomizedAttribute[radioAttribute.AttributeName] = string.Empty;

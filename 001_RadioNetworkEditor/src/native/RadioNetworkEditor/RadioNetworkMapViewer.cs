@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using MenuImageLib;
 using Crownwood.Magic.Common;
 using Crownwood.Magic.Menus;
 
@@ -759,14 +758,14 @@ namespace DalleTro.RadioNetworkEditor
 
                 double distance = MapProvider.Projection.GetDistance(start, end);
 
-                if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.METRIC)
+                if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.KMS)
                 {
                     if (distance < 1)
                         marker.ToolTipText += string.Format("\n{0:0} m ({2} dBm) from {1}", distance * 1000, r.Parent.ID, rssi == 0 ? "?" : string.Format("{0}", -rssi));
                     else
                         marker.ToolTipText += string.Format("\n{0:0.00} km ({2} dBm) from {1}", distance, r.Parent.ID, rssi == 0 ? "?" : string.Format("{0}", -rssi));
                 }
-                else if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.IMPERIAL)
+                else if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.MILES)
                 {
                     marker.ToolTipText += string.Format("\n{0:0.00} miles ({2} dBm) from {1}", distance * 0.621371192, r.Parent.ID, rssi == 0 ? "?" : string.Format("{0}", -rssi));
                 }
@@ -1078,7 +1077,7 @@ namespace DalleTro.RadioNetworkEditor
             if (btn == _MainForm.ToolStripBtnLink)
             {
                 //clear all selections
-                _RadioNetwork.Action = RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_LINK;
+                _RadioNetwork.Action = RadioNetworkViewerAction.Connect;
                 _ClearSelections();
 
                 if (_MainForm.ShownNetwork == _RadioNetwork.Name)
@@ -1086,7 +1085,7 @@ namespace DalleTro.RadioNetworkEditor
             }
             else if (btn == _MainForm.ToolStripBtnPointer)
             {
-                _RadioNetwork.Action = RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_POINTER;
+                _RadioNetwork.Action = RadioNetworkViewerAction.Select;
                 //clear all selections
                 _ClearSelections();
 
@@ -1108,7 +1107,7 @@ namespace DalleTro.RadioNetworkEditor
                 else if (btn == _MainForm.ToolStripBtnPico)
                     _radioTypeSelected = RadioNetworkObjectCache.GetType("DalleTro.RadioNetworkEngine.BasePicoRadio");
 
-                _RadioNetwork.Action = RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_ELEMENT;
+                _RadioNetwork.Action = RadioNetworkViewerAction.Add;
                 //clear all selections
                 _ClearSelections();
 
@@ -1174,7 +1173,7 @@ namespace DalleTro.RadioNetworkEditor
             if ((ModifierKeys & Keys.Shift) == Keys.Shift)
                 CanDragMap = false;
 
-            if (_radioNetwork.Action != RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_POINTER)
+            if (_radioNetwork.Action != RadioNetworkViewerAction.Select)
                 CanDragMap = false;
 
             base.OnMouseDown(e);
@@ -1191,7 +1190,7 @@ namespace DalleTro.RadioNetworkEditor
             GMapMarker item;
             switch (_radioNetwork.Action)
             {
-                case RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_LINK:
+                case RadioNetworkViewerAction.Connect:
                     _connectStart = null;
                     _connectEnd = null;
                     if (e.Button == MouseButtons.Left)
@@ -1213,7 +1212,7 @@ namespace DalleTro.RadioNetworkEditor
                         }
                     }
                     break;
-                case RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_POINTER:
+                case RadioNetworkViewerAction.Select:
                     if (e.Button == MouseButtons.Left && ModifierKeys == Keys.Shift)
                     {
                         item = GetRadioMarker(e);
@@ -1279,7 +1278,7 @@ namespace DalleTro.RadioNetworkEditor
                         }
                     }
                     break;
-                case RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_ELEMENT:
+                case RadioNetworkViewerAction.Add:
                     if (e.Button == MouseButtons.Left)
                     {
                         this.Cursor = Cursors.Default;
@@ -1495,9 +1494,9 @@ namespace DalleTro.RadioNetworkEditor
 
         private void RadioNetworkMapViewer_MouseMove(object sender, MouseEventArgs e)
         {
-            if (_radioNetwork.Action == RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_ELEMENT)
+            if (_radioNetwork.Action == RadioNetworkViewerAction.Add)
                 this.Cursor = Cursors.Cross;
-            else if (_radioNetwork.Action == RadioNetworkViewerAction.RADIO_NETWORK_VIEWER_POINTER && e.Button == MouseButtons.None && this.Cursor != Cursors.Hand)
+            else if (_radioNetwork.Action == RadioNetworkViewerAction.Select && e.Button == MouseButtons.None && this.Cursor != Cursors.Hand)
                 this.Cursor = Cursors.Default;
 
             //auto scroll the map in direction of mouse cursor
@@ -1882,14 +1881,14 @@ namespace DalleTro.RadioNetworkEditor
                     PointLatLng end = new PointLatLng(_RadioNetwork.SelectedElements[1].Latitude, _RadioNetwork.SelectedElements[1].Longitude);
                     string distance = string.Empty;
                     double dist = MapProvider.Projection.GetDistance(start, end);
-                    if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.METRIC)
+                    if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.KMS)
                     {
                         if (dist < 1)
                             distance = string.Format("{0:0} m", dist * 1000);
                         else
                             distance = string.Format("{0:0.00} km", dist);
                     }
-                    else if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.IMPERIAL)
+                    else if (_MainForm.Options.DistanceFormat == DISTANCE_FORMAT.MILES)
                     {
                         distance = string.Format("{0:0.00} miles", dist * 0.621371192);
                     }

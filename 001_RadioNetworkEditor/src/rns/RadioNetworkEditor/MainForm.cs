@@ -4,14 +4,14 @@ using System.Collections;
 using System.Windows.Forms;
 using System.IO;
 using System.Net;
-using DalleTro.RadioNetworkEditor.RadioNetworkViews;
 using Crownwood.Magic.Docking;
 using System.Drawing.Imaging;
 using System.Threading;
 using System.Diagnostics;
-using MenuImageLib;
 using System.Collections.Generic;
 using DalleTro.RadioNetworkEngine; 
+using MRULib;
+using DalleTro.RadioNetworkEditor.Properties;
 
 namespace DalleTro.RadioNetworkEditor
 {
@@ -465,7 +465,7 @@ namespace DalleTro.RadioNetworkEditor
 				{
 					if (_statsTask == null)
 					{
-						RadioTask rt = new RadioTask(_diagLogger.GetRadio(), RadioTask.TaskType.Log);
+						RadioTask rt = new RadioTask(_diagLogger.GetRadio(), RadioTask.TaskType.ReadStats);
 						if (rt.Radio != null)
 							AddRadioTask(rt);
 					}

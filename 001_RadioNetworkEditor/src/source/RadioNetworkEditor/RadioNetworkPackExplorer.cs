@@ -597,7 +597,7 @@ namespace DalleTro.RadioNetworkEditor
 						{
 							if (rno is BasePicoRadio)
 							{
-								RadioTask task = new RadioTask(rno, RadioTask.TaskType.QueryUAObjects);
+								RadioTask task = new RadioTask(rno, RadioTask.TaskType.QueryLocalUA);
 								_MainForm.AddRadioTask(task);
 								break;
 							}
@@ -621,7 +621,7 @@ namespace DalleTro.RadioNetworkEditor
                         {
                             if (rno is BasePicoRadio)
                             {
-                                RadioTask task = new RadioTask(rno, RadioTask.TaskType.GetRadioNetwork);
+                                RadioTask task = new RadioTask(rno, RadioTask.TaskType.ReadGlobalSettings);
                                 _MainForm.AddRadioTask(task);
                                 break;
                             }
@@ -640,7 +640,7 @@ namespace DalleTro.RadioNetworkEditor
                         }
                         if (null != br)
                         {
-                            RadioTask task = new RadioTask(br, RadioTask.TaskType.GetRadioNetwork);
+                            RadioTask task = new RadioTask(br, RadioTask.TaskType.ReadGlobalSettings);
                             _MainForm.AddRadioTask(task);
                         }
                     }
@@ -664,7 +664,7 @@ namespace DalleTro.RadioNetworkEditor
 						{
 							if (rno is BasePicoRadio)
 							{
-								RadioTask task = new RadioTask(rno, RadioTask.TaskType.SetRadioNetwork);
+								RadioTask task = new RadioTask(rno, RadioTask.TaskType.UploadGlobalRadioSettings);
 								_MainForm.AddRadioTask(task);
 								break;
 							}
@@ -683,7 +683,7 @@ namespace DalleTro.RadioNetworkEditor
 						}
 						if (null != br)
 						{
-							RadioTask task = new RadioTask(br, RadioTask.TaskType.SetRadioNetwork);
+							RadioTask task = new RadioTask(br, RadioTask.TaskType.UploadGlobalRadioSettings);
 							_MainForm.AddRadioTask(task);
 						}
 					}

@@ -8,11 +8,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using DalleTro.RadioNetworkEngine;
-using DalleTro.RadioUtils;
-using DalleTro.LogExtractor;
-using DalleTro.GPS;
 
-using MHS.Terminal;
 
 
 namespace DalleTro.RadioNetworkEditor {
@@ -483,7 +479,7 @@ namespace DalleTro.RadioNetworkEditor {
 				if (rn.Name == nr.Network) {
 					foreach (RadioNetworkObject r in rn.RadioNetworkObjects) {
 						if ((r is BaseRadio || r is BaseIpRadio || r is BasePicoRadio ) && r.ID == nr.Radio) {
-							RadioTask rt = new RadioTask(r, RadioTask.TaskType.DIAGNOSTICS);
+							RadioTask rt = new RadioTask(r, RadioTask.TaskType.ReadDiagnostics);
 							this._MainForm.AddRadioTask(rt);
 						}
 					}

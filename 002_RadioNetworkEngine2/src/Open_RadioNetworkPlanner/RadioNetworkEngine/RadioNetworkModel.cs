@@ -55,7 +55,11 @@ namespace DalleTro.RadioNetworkEngine
             NORMAL_POINT_MULTI = 0,
             NORMAL_POINT_POINT = 1,
             SLOWMODE_POINT_MULTI = 2,
-            SLOWMODE_POINT_POINT = 3
+            SLOWMODE_POINT_POINT = 3,
+            LEAN = 4,
+            HYBRID_20_38 = 5,
+            HYBRID_44 = 6,
+            HYBRID_81 = 7
         }
 
         private const string CURRENT_VERSION = "1.0";
@@ -1751,7 +1755,7 @@ namespace DalleTro.RadioNetworkEngine
             // See if this file name already exists
             string strSourceFile, strNewFile;
             strSourceFile = this.Url;
-            strNewFile = System.IO.Path.GetDirectoryName(this.Url) + "\\" + newFileNameWithoutExt + ".otd";
+            strNewFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(this.Url), newFileNameWithoutExt + ".otd");
 
             if (strSourceFile.CompareTo(strNewFile) == 0) // No change
                 return true;
@@ -1770,7 +1774,7 @@ namespace DalleTro.RadioNetworkEngine
                 catch (Exception)
                 { }
                 this.radionetworkName = newFileNameWithoutExt;
-                this.url = System.IO.Path.GetDirectoryName(this.Url) + "\\" + newFileNameWithoutExt + ".otd";
+                this.url = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(this.Url), newFileNameWithoutExt + ".otd");
                 return true;
             }
         }

@@ -12,6 +12,7 @@ using GMap.NET.WindowsForms;
 using GMap.NET.WindowsForms.Markers;
 using GMap.NET.WindowsForms.ToolTips;
 using DalleTro.RadioNetworkEngine;
+using MRULib;
 
 #endregion
 
@@ -55,18 +56,18 @@ namespace DalleTro.RadioNetworkEditor
                             {
                                 if (task.State == RadioTask.TaskState.Pending)
                                 {
-                                    task.State = RadioTask.TaskState.Running;
+                                    task.State = RadioTask.TaskState.Processing;
                                     task.Started = DateTime.Now;
                                     _radioTaskView.UpdateTaskState(task);
                                     switch (task.Task)
                                     {
-                                        case RadioTask.TaskType.ReadRadio:
+                                        case RadioTask.TaskType.ReadRadioSettings:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.ReadRadioSettings_DoWork);
                                             break;
-                                        case RadioTask.TaskType.UploadRadio:
+                                        case RadioTask.TaskType.UploadRadioSettings:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.UploadRadioSettings_DoWork);
                                             break;
-                                        case RadioTask.TaskType.UploadGlobalParameters:
+                                        case RadioTask.TaskType.UploadGlobalRadioSettings:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.UploadGlobalRadioSettings_DoWork);
                                             break;
                                         case RadioTask.TaskType.UpgradeFirmware:
@@ -78,13 +79,13 @@ namespace DalleTro.RadioNetworkEditor
                                         case RadioTask.TaskType.ResetRadio:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.ResetRadio_DoWork);
                                             break;
-                                        case RadioTask.TaskType.ReadGlobalParameters:
+                                        case RadioTask.TaskType.ReadGlobalSettings:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.ReadGlobalSettings_DoWork);
                                             break;
                                         case RadioTask.TaskType.QueryLocalUA:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.QueryLocalUA_DoWork);
                                             break;
-                                        case RadioTask.TaskType.UploadGlobalParametersToAll:
+                                        case RadioTask.TaskType.UploadGlobalSettingsToAll:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.UploadGlobalSettingsToAll_DoWork);
                                             break;
                                         case RadioTask.TaskType.ReadDiagnostics:
@@ -102,7 +103,7 @@ namespace DalleTro.RadioNetworkEditor
                                         case RadioTask.TaskType.UploadDataMaskToAll:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.UploadDataMaskToAll_DoWork);
                                             break;
-                                        case RadioTask.TaskType.UploadRepeaterRegistrationsToAll:
+                                        case RadioTask.TaskType.UploadRepeaterRegistratiosToAll:
                                             _backgroundWorker.DoWork += new DoWorkEventHandler(_taskWorker.UploadRepeaterRegistrationsToAll_DoWork);
                                             break;
                                         case RadioTask.TaskType.ClearStatistics:
@@ -132,12 +133,12 @@ namespace DalleTro.RadioNetworkEditor
             RadioTask task = e.Result as RadioTask;
             task.Completed = DateTime.Now;
             if (task.Task == RadioTask.TaskType.ReadDiagnostics 
-                || task.Task == RadioTask.TaskType.ReadRadio)
+                || task.Task == RadioTask.TaskType.ReadRadioSettings)
             {
                 if (task.Radio is BaseRadio)
                 {
                     BaseRadio radio = task.Radio as BaseRadio;
-                    if (task.State != RadioTask.TaskState.Completed)
+                    if (task.State != RadioTask.TaskState.Processed)
                     {
                         //clear RSSI
                         string item_key = null;
@@ -162,7 +163,7 @@ namespace DalleTro.RadioNetworkEditor
                         radio.Accessible = true;
                         radio.UpdateParents(true);
                     }
-                    _radioDiagnosticView.ProcessDiagnostics(radio, task.State == RadioTask.TaskState.Completed);
+                    _radioDiagnosticView.ProcessDiagnostics(radio, task.State == RadioTask.TaskState.Processed);
                     _RadioNetworkPackExplorer._UpdateTreeNode(radio);
                     RadioNetworkMapViewer rnmv = _GetRadioNetworkViewer(task.RadioNetwork);
                     if (rnmv != null)
@@ -171,7 +172,7 @@ namespace DalleTro.RadioNetworkEditor
                 else if (task.Radio is BasePicoRadio)
                 {
                     BasePicoRadio pRadio = task.Radio as BasePicoRadio;
-                    if (task.State != RadioTask.TaskState.Completed)
+                    if (task.State != RadioTask.TaskState.Processed)
                     {
                         //clear RSSI
                         string item_key = null;
@@ -194,13 +195,13 @@ namespace DalleTro.RadioNetworkEditor
                     {
                         pRadio.Accessible = true;
                     }
-                    _radioDiagnosticView.ProcessDiagnostics(pRadio, task.State == RadioTask.TaskState.Completed);
+                    _radioDiagnosticView.ProcessDiagnostics(pRadio, task.State == RadioTask.TaskState.Processed);
                     _RadioNetworkPackExplorer._UpdateTreeNode(pRadio);
                     RadioNetworkMapViewer rnmv = _GetRadioNetworkViewer(task.RadioNetwork);
                     if (rnmv != null)
                         rnmv._Refresh();
-                    if (task.State == RadioTask.TaskState.Completed
-                        && task.Task == RadioTask.TaskType.ReadRadio)
+                    if (task.State == RadioTask.TaskState.Processed
+                        && task.Task == RadioTask.TaskType.ReadRadioSettings)
                     {
                         if (pRadio.CustomizedAttribute.ContainsKey("A00_WarningString"))
                         {
@@ -215,8 +216,8 @@ namespace DalleTro.RadioNetworkEditor
                 else if (task.Radio is BaseIpRadio)
                 {
                     BaseIpRadio radio = task.Radio as BaseIpRadio;
-                    radio.Accessible = task.State == RadioTask.TaskState.Completed;
-                    _radioDiagnosticView.ProcessDiagnostics(radio, task.State == RadioTask.TaskState.Completed);
+                    radio.Accessible = task.State == RadioTask.TaskState.Processed;
+                    _radioDiagnosticView.ProcessDiagnostics(radio, task.State == RadioTask.TaskState.Processed);
                     _RadioNetworkPackExplorer._UpdateTreeNode(radio);
                     _networkTrafficView.RefreshData();
                     ProcessAssociatedLink(radio.RadioNetwork);
@@ -224,12 +225,12 @@ namespace DalleTro.RadioNetworkEditor
                     if (rnmv != null)
                         rnmv._Refresh();
                 }
-                if (task.Task == RadioTask.TaskType.ReadRadio)
+                if (task.Task == RadioTask.TaskType.ReadRadioSettings)
                     _RadioNetworkPackExplorer.Modified = true;
             }
             else if (task.Task == RadioTask.TaskType.NetworkScan)
             {
-                if (task.State == RadioTask.TaskState.Completed)
+                if (task.State == RadioTask.TaskState.Processed)
                 {
                     if (task.RadioNetwork._RadioTemplate.UseSnmp)
                     {
@@ -242,7 +243,7 @@ namespace DalleTro.RadioNetworkEditor
                         {
                             if (item is BasePicoRadio)
                             {
-                                RadioTask _task = new RadioTask(item, RadioTask.TaskType.ReadGlobalParameters);
+                                RadioTask _task = new RadioTask(item, RadioTask.TaskType.ReadGlobalSettings);
                                 AddRadioTask(_task);
 
                                 _task = new RadioTask(item, RadioTask.TaskType.QueryLocalUA);
@@ -310,7 +311,7 @@ namespace DalleTro.RadioNetworkEditor
                                         }
                                         if (radio is MasterRadio)
                                         {
-                                            RadioTask _task = new RadioTask(radio, RadioTask.TaskType.ReadGlobalParameters);
+                                            RadioTask _task = new RadioTask(radio, RadioTask.TaskType.ReadGlobalSettings);
                                             _radioTasks.Add(_task);
                                         }
                                     }

@@ -230,7 +230,7 @@ namespace DalleTro.RadioNetworkEditor
 
             mItem = new MenuCommand("Read Radio Settings", _ExplorerImageList, _IMG_IDX_UPLOAD,
                 new System.EventHandler(_OnPopMenuReadRemoteRadio));
-            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.Modemis)
+            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.AT_COMMAND)
                 mItem.Enabled = false;
             menuCommands.Add(mItem);
 
@@ -241,7 +241,7 @@ namespace DalleTro.RadioNetworkEditor
                 if ((rno as BasePicoRadio) != null)
                     if ((rno as BasePicoRadio).Updated == false)
                         mItem.Enabled = false;
-                if (rno.RadioNetwork.SerialMethod == CommunicationMethod.Modemis)
+                if (rno.RadioNetwork.SerialMethod == CommunicationMethod.AT_COMMAND)
                     mItem.Enabled = false;
                 menuCommands.Add(mItem);
 
@@ -254,13 +254,13 @@ namespace DalleTro.RadioNetworkEditor
             }
 
             mItem = new MenuCommand("-", (ImageList)null, 0, (System.EventHandler)null);
-            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.Modemis)
+            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.AT_COMMAND)
                 mItem.Enabled = false;
             menuCommands.Add(mItem);
 
             mItem = new MenuCommand("Upgrade Firmware...", _ExplorerImageList,
                 _IMG_IDX_DOWNLOAD, new System.EventHandler(_OnPopMenuUpgradeRadio));
-            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.Modemis)
+            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.AT_COMMAND)
                 mItem.Enabled = false;
             menuCommands.Add(mItem);
 
@@ -273,7 +273,7 @@ namespace DalleTro.RadioNetworkEditor
 
             mItem = new MenuCommand("Reboot Device", _ExplorerImageList,
                 _IMG_IDX_DOWNLOAD, new System.EventHandler(_OnPopMenuResetRadio));
-            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.Modemis)
+            if (rno.RadioNetwork.SerialMethod == CommunicationMethod.AT_COMMAND)
                 mItem.Enabled = false;
             menuCommands.Add(mItem);
 

@@ -89,7 +89,7 @@ namespace DalleTro.RadioNetworkEngine
 
         public bool IsDiagMode {
             get {
-                return radionetwork.SerialMethod == CommunicationMethod.USB_SERIAL ||
+                return radionetwork.SerialMethod == CommunicationMethod.DIAGNOSTIC_PORT ||
                     radionetwork.SerialMethod == CommunicationMethod.IP_DIAGNOSTIC;
             }
         }
