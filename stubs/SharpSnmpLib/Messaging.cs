@@ -95,7 +95,15 @@ namespace Lextm.SharpSnmpLib.Messaging
                             throw new TimeoutException(string.Format("no answer from {0} within {1} ms", agent, Timeout), agent, Timeout);
                     }
                     EndPoint from = new IPEndPoint(agent.AddressFamily == AddressFamily.InterNetworkV6 ? IPAddress.IPv6Any : IPAddress.Any, 0);
-                    int count = socket.ReceiveFrom(buffer, ref from);
+                    int count;
+                    try
+                    {
+                        count = socket.ReceiveFrom(buffer, ref from);
+                    }
+                    catch (SocketException ex) when (ex.SocketErrorCode == SocketError.ConnectionReset)
+                    {
+                        continue; // ICMP port unreachable reported by Windows: no answer, keep waiting
+                    }
 
                     int errorStatus, errorIndex;
                     Variable[] bindings;

@@ -735,7 +735,7 @@ namespace Lextm.SharpSnmpLib.Mib
                     arcs.Add(n);
                     names.Add(t.Text);
                 }
-                else if (!t.Quoted && t.Text.Length > 0 && char.IsLetter(t.Text[0]) && root == null && names.Count == 0)
+                else if (!t.Quoted && names.Count == 0 && t.Text.All(ch => char.IsLetterOrDigit(ch) || ch == '-' || ch == '_'))
                 {
                     root = t.Text;
                     names.Add(t.Text);

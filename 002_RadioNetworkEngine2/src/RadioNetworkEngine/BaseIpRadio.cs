@@ -80,8 +80,8 @@ namespace DalleTro.RadioNetworkEngine
 
         /// <summary>
         /// Reads the dynamic radios of this radio over SNMP with the options' community and timeout.
-        /// The sub-template's DynamicRadio attribute lists them, one per line: slot, radio type
-        /// (the name of a DynTemplate sub-template) and MAC address, separated by blanks or tabs.
+        /// The sub-template's DynamicRadio attribute lists them, one per line: slot, the file name of
+        /// the radio's (DynTemplate) sub-template and MAC address, separated by blanks or tabs.
         /// </summary>
         public void LoadDynamicRadios(Options options)
         {
@@ -91,7 +91,6 @@ namespace DalleTro.RadioNetworkEngine
             SnmpInterface snmp = new SnmpInterface(this, options.ReadCommunity, options.WriteCommunity, options.Timeout);
             if (!snmp.ReadAttribute(ref list, IpAddress, SubTemplate.DynamicRadioName))
                 return;
-            List<SubTemplateInfo> subTemplates = SnmpInterface.GetSubTemplates();
             dynamic_radios.Clear();
             foreach (string line in list.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -99,16 +98,16 @@ namespace DalleTro.RadioNetworkEngine
                 int slot;
                 if (words.Length < 3 || !int.TryParse(words[0], out slot))
                     continue;
-                SubTemplateInfo sti = subTemplates.Find(x => x.Name == words[1]);
-                if (sti == null)
+                RadioTemplate template = RadioTemplate.LoadRadioTemplate(words[1]);
+                if (template == null)
                     continue;
                 DynamicRadio dr = new DynamicRadio();
                 dr.SlotId = slot;
-                dr.RadioType = words[1];
+                dr.RadioType = template.RadioTemplateName;
                 dr.MacAddress = words[2].ToUpper();
                 dr.ID = string.Format("{0}:{1}", ID, slot + 1);
-                dr.SubTemplateFile = sti.FileName;
-                dr.SubTemplate = RadioTemplate.LoadRadioTemplate(sti.FileName);
+                dr.SubTemplateFile = words[1];
+                dr.SubTemplate = template;
                 dr.SubTemplate.LoadAttributes(slot);
                 dr.Parent = this;
                 Utils.PopulateDynTemplateAttribute(dr);

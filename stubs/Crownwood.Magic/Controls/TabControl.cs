@@ -233,7 +233,7 @@ namespace Crownwood.Magic.Controls
             int total = 0;
             foreach (TabPage page in _pages)
             {
-                int w = TextRenderer.MeasureText(g, page.Title, Font).Width + 12 + (PageImage(page) != null ? 18 : 0);
+                int w = TextRenderer.MeasureText(g, page.Title, Font).Width + 12 + (HasImage(page) ? 18 : 0);
                 widths.Add(w);
                 total += w;
             }
@@ -248,11 +248,11 @@ namespace Crownwood.Magic.Controls
             return rects;
         }
 
-        private static Image PageImage(TabPage page)
-        {
-            ImageList list = page.ImageList;
-            return list != null && page.ImageIndex >= 0 && page.ImageIndex < list.Images.Count ? list.Images[page.ImageIndex] : null;
-        }
+        private static bool HasImage(TabPage page) =>
+            page.ImageList != null && page.ImageIndex >= 0 && page.ImageIndex < page.ImageList.Images.Count;
+
+        // ImageList hands out a new copy each time: the caller disposes it.
+        private static Image PageImage(TabPage page) => HasImage(page) ? page.ImageList.Images[page.ImageIndex] : null;
 
         private void PaintStrip(Graphics g)
         {

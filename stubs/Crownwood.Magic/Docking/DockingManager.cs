@@ -190,21 +190,22 @@ namespace Crownwood.Magic.Docking
                     zone.Extent = zoneConfig.extent;
                     foreach (var windowConfig in zoneConfig.windows)
                     {
-                        var window = new WindowContent(this) { Weight = windowConfig.weight };
+                        var found = new List<(Content content, bool visible)>();
                         foreach (var (title, visible) in windowConfig.contents)
                         {
                             Content c = Contents.FirstOrDefault(x => x.Title == title && !placed.Contains(x));
                             if (c == null) continue;
                             placed.Add(c);
+                            found.Add((c, visible));
+                        }
+                        if (found.Count == 0) continue;
+                        var window = new WindowContent(this) { Weight = windowConfig.weight };
+                        zone.InsertWindow(zone.Windows.Count, window);
+                        foreach (var (c, visible) in found)
+                        {
                             window.AddContent(c);
                             c.VisibleFlag = visible;
                         }
-                        if (window.Contents.Count == 0)
-                        {
-                            window.Dispose();
-                            continue;
-                        }
-                        zone.InsertWindow(zone.Windows.Count, window);
                         window.UpdatePages();
                         Content selected = window.Contents.FirstOrDefault(x => x.Title == windowConfig.selected);
                         if (selected != null) window.SelectContent(selected);

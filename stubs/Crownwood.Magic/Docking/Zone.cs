@@ -167,8 +167,15 @@ namespace Crownwood.Magic.Docking
             {
                 if (e.Button == MouseButtons.Right) _manager.ShowContextMenu(_caption.PointToScreen(e.Location));
             };
-            var hide = new Button { Dock = DockStyle.Right, Width = 20, Text = "\u00d7", FlatStyle = FlatStyle.Flat, TabStop = false };
-            hide.FlatAppearance.BorderSize = 0;
+            var hide = new Label
+            {
+                Dock = DockStyle.Right,
+                Width = 18,
+                Text = "\u00d7",
+                TextAlign = ContentAlignment.MiddleCenter,
+                ForeColor = SystemColors.InactiveCaptionText,
+                BackColor = SystemColors.InactiveCaption
+            };
             hide.Click += (s, e) => { Content c = SelectedContent; if (c != null) _manager.HideContent(c); };
             captionBar.Controls.Add(_caption);
             captionBar.Controls.Add(hide);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Configuration;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -15,6 +16,9 @@ namespace DalleTro.RadioNetworkEngine
     {
         static readonly byte CMD_IMMEDIATE_MASTER = 0x90;
         static readonly byte RESPONSE_IMMEDIATE_MASTER = 0x91;
+        // Where discovery requests go and the local address they are sent from (appSettings "DiscoveryAddress" / "DiscoveryLocalAddress"); by default the broadcast address and the first Ethernet interface.
+        static readonly IPAddress DiscoveryAddress = IPAddress.Parse(ConfigurationManager.AppSettings["DiscoveryAddress"] ?? IPAddress.Broadcast.ToString());
+        static readonly IPAddress DiscoveryLocalAddress = ConfigurationManager.AppSettings["DiscoveryLocalAddress"] == null ? null : IPAddress.Parse(ConfigurationManager.AppSettings["DiscoveryLocalAddress"]);
 
         Socket serverSocket;
         byte[] dataStream = new byte[1024];
@@ -65,6 +69,7 @@ namespace DalleTro.RadioNetworkEngine
                 }
             }
 
+            if (DiscoveryLocalAddress != null) addresses = new List<IPAddress> { DiscoveryLocalAddress };
             foreach (SubTemplateInfo sti in subTemplates)
             {
                 // discover list of IP on this computer's LAN
@@ -225,7 +230,7 @@ namespace DalleTro.RadioNetworkEngine
                 IPEndPoint ipEndPointLocal = new IPEndPoint(IPAddress.Any, 0);
                 EndPoint EpLocal = (EndPoint)ipEndPointLocal;
                 Console.WriteLine(String.Format("Server listening on port {0}", ipep.Port));
-                IPEndPoint ipEndPointRemote = new IPEndPoint(IPAddress.Broadcast, sti.DiscoveryPort);
+                IPEndPoint ipEndPointRemote = new IPEndPoint(DiscoveryAddress, sti.DiscoveryPort);
                 EndPoint EpRemote = (EndPoint)ipEndPointRemote;
 
                 byte CMD_SCAN_DISCOVER = 0x00;
@@ -673,7 +678,7 @@ namespace DalleTro.RadioNetworkEngine
             try
             {
                 // bind on port
-                IPEndPoint ipep = new IPEndPoint(IPAddress.Any, 0);
+                IPEndPoint ipep = new IPEndPoint(DiscoveryLocalAddress ?? IPAddress.Any, 0);
                 Socket discoveryClientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 discoveryClientSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
                 discoveryClientSocket.Bind(ipep);
@@ -681,7 +686,7 @@ namespace DalleTro.RadioNetworkEngine
                 IPEndPoint ipEndPointLocal = new IPEndPoint(IPAddress.Any, 0);
                 EndPoint EpLocal = (EndPoint)ipEndPointLocal;
                 Console.WriteLine(String.Format("Server listening on port {0}", ipep.Port));
-                IPEndPoint ipEndPointRemote = new IPEndPoint(IPAddress.Broadcast, sti.DiscoveryPort);
+                IPEndPoint ipEndPointRemote = new IPEndPoint(DiscoveryAddress, sti.DiscoveryPort);
                 EndPoint EpRemote = (EndPoint)ipEndPointRemote;
 
                 // Network Discovery
@@ -772,7 +777,7 @@ namespace DalleTro.RadioNetworkEngine
                 serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 serverSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
 
-                IPEndPoint ipep = new IPEndPoint(IPAddress.Any, port + 1);
+                IPEndPoint ipep = new IPEndPoint(DiscoveryLocalAddress ?? IPAddress.Any, port + 1);
 
                 Console.WriteLine((port + 1).ToString());
                 serverSocket.Bind(ipep);
@@ -790,7 +795,7 @@ namespace DalleTro.RadioNetworkEngine
                         0xff, 0xff, 0xff, 0xff, 
                         0xff, 0xff};
 
-                IPEndPoint sendIPEndPoint = new IPEndPoint(IPAddress.Broadcast, port);
+                IPEndPoint sendIPEndPoint = new IPEndPoint(DiscoveryAddress, port);
                 EndPoint sendEndPoint = (EndPoint)sendIPEndPoint;
 
                 serverSocket.BeginSendTo(httpHeader, 0, httpHeader.Length, SocketFlags.None, sendEndPoint, new AsyncCallback(SendData), sendEndPoint);
@@ -1020,8 +1025,9 @@ namespace DalleTro.RadioNetworkEngine
 
                     Socket clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                     clientSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
+                    if (DiscoveryLocalAddress != null) clientSocket.Bind(new IPEndPoint(DiscoveryLocalAddress, 0));
 
-                    IPEndPoint sendIPEndPoint = new IPEndPoint(IPAddress.Broadcast, sti.DiscoveryPort);
+                    IPEndPoint sendIPEndPoint = new IPEndPoint(DiscoveryAddress, sti.DiscoveryPort);
                     EndPoint sendEndPoint = (EndPoint)sendIPEndPoint;
 
                     clientSocket.SendTo(snmpGetLedMsg, sendEndPoint);
