@@ -14,7 +14,7 @@ namespace SerialPortTerminal
         readonly ComboBox cboBaud = new ComboBox { Width = 90 };
         readonly ComboBox cboEnding = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 70 };
         readonly Button btnOpen = new Button { Text = "Open", AutoSize = true };
-        readonly Button btnSend = new Button { Text = "Send", AutoSize = true, Dock = DockStyle.Right, Enabled = false };
+        readonly Button btnSend = new Button { Text = "Send", Width = 75, Dock = DockStyle.Right, Enabled = false };
         readonly Button btnClear = new Button { Text = "Clear", AutoSize = true };
         readonly TextBox txtReceived = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, BackColor = Color.White };
         readonly TextBox txtSend = new TextBox { Dock = DockStyle.Fill, Enabled = false };
@@ -36,7 +36,7 @@ namespace SerialPortTerminal
             var top = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, WrapContents = false, Padding = new Padding(4) };
             top.Controls.AddRange(new Control[] {
                 Caption("Port:"), cboPort, Caption("Baud:"), cboBaud, btnOpen, Caption("Line end:"), cboEnding, btnClear });
-            var bottom = new Panel { Dock = DockStyle.Bottom, Height = 28, Padding = new Padding(4) };
+            var bottom = new Panel { Dock = DockStyle.Bottom, Height = 32, Padding = new Padding(4) };
             bottom.Controls.Add(txtSend);
             bottom.Controls.Add(btnSend);
             Controls.Add(txtReceived);

@@ -31,12 +31,20 @@ namespace DalleTro.RadioNetworkEditor
 
         private readonly List<EmbeddedControl> m_embeddedControls = new List<EmbeddedControl>();
 
-        //Mono draws the list on child controls of its own and scrolls them without a message to
-        //the ListView: its scroll bars and header are found by their field names. On .NET they
-        //don't exist and the Win32 messages are used instead.
+        //Mono draws the items on a child control of its own and scrolls it without a message to
+        //the ListView. That control hosts the embedded ones (above the items, clipped to them);
+        //it, the scroll bars, the header and the BeginUpdate flag are found by their field
+        //names. On .NET they don't exist: the controls are children of the list itself, moved
+        //on its Win32 messages.
+        private static readonly FieldInfo s_monoUpdating = GetListViewField("updating");
+        private Control m_monoItemControl;
         private ScrollBar m_monoHScroll;
         private ScrollBar m_monoVScroll;
         private Control m_monoHeader;
+
+        //Mono paints its item control, and fails, when a child of it changes while the list is
+        //between BeginUpdate and EndUpdate: controls removed then are disposed afterwards
+        private readonly List<Control> m_controlsToDispose = new List<Control>();
 
         private int m_headerHeight = -1;
         private bool m_positioning = false;
@@ -77,14 +85,14 @@ namespace DalleTro.RadioNetworkEditor
 
                 c.MouseClick += new MouseEventHandler(EmbeddedControl_MouseClick);
                 c.MouseDoubleClick += new MouseEventHandler(EmbeddedControl_MouseDoubleClick);
-                Controls.Add(c);
             }
             ec.Item = item;
             ec.Column = col;
 
-            //above the list's own drawing (mono draws the items on a child control)
-            c.BringToFront();
-            PositionControl(ec, GetHeaderBottom(), GetViewArea());
+            if (IsMonoUpdating)
+                PositionControlsLater();
+            else
+                PositionControl(ec, GetHeaderBottom(), GetViewArea());
         }
 
         /// <summary>
@@ -142,12 +150,12 @@ namespace DalleTro.RadioNetworkEditor
         /// </summary>
         public void ClearEmbeddedControls()
         {
-            SuspendLayout();
+            Host.SuspendLayout();
             for (int i = m_embeddedControls.Count - 1; i >= 0; i--)
             {
                 RemoveAt(i);
             }
-            ResumeLayout(false);
+            Host.ResumeLayout(false);
         }
 
         /// <summary>
@@ -156,7 +164,7 @@ namespace DalleTro.RadioNetworkEditor
         /// </summary>
         public void UpdateEmbeddedRowNum(int row)
         {
-            PositionControls();
+            PositionControlsLater();
         }
 
         private void RemoveAt(int index)
@@ -166,9 +174,31 @@ namespace DalleTro.RadioNetworkEditor
 
             ec.Control.MouseClick -= new MouseEventHandler(EmbeddedControl_MouseClick);
             ec.Control.MouseDoubleClick -= new MouseEventHandler(EmbeddedControl_MouseDoubleClick);
-            if (Controls.Contains(ec.Control))
-                Controls.Remove(ec.Control);
-            ec.Control.Dispose();
+
+            if (IsMonoUpdating && ec.Control.Parent != null)
+            {
+                m_controlsToDispose.Add(ec.Control);
+                PositionControlsLater();
+            }
+            else
+            {
+                DisposeControl(ec.Control);
+            }
+        }
+
+        private static void DisposeControl(Control c)
+        {
+            if (c.Parent != null)
+                c.Parent.Controls.Remove(c);
+            c.Dispose();
+        }
+
+        /// <summary>
+        /// Parent of the embedded controls
+        /// </summary>
+        private Control Host
+        {
+            get { return m_monoItemControl ?? this; }
         }
 
         #endregion
@@ -182,12 +212,24 @@ namespace DalleTro.RadioNetworkEditor
         {
             m_positionPending = false;
 
-            if (m_positioning || m_embeddedControls.Count == 0 || IsDisposed)
+            if (m_positioning || IsDisposed)
                 return;
+
+            if (IsMonoUpdating)
+            {
+                PositionControlsLater();
+                return;
+            }
 
             m_positioning = true;
             try
             {
+                foreach (Control c in m_controlsToDispose)
+                {
+                    DisposeControl(c);
+                }
+                m_controlsToDispose.Clear();
+
                 //items removed from the list without their controls
                 for (int i = m_embeddedControls.Count - 1; i >= 0; i--)
                 {
@@ -195,11 +237,14 @@ namespace DalleTro.RadioNetworkEditor
                         RemoveAt(i);
                 }
 
-                int headerBottom = GetHeaderBottom();
-                Rectangle viewArea = GetViewArea();
-                foreach (EmbeddedControl ec in m_embeddedControls)
+                if (m_embeddedControls.Count > 0)
                 {
-                    PositionControl(ec, headerBottom, viewArea);
+                    int headerBottom = GetHeaderBottom();
+                    Rectangle viewArea = GetViewArea();
+                    foreach (EmbeddedControl ec in m_embeddedControls)
+                    {
+                        PositionControl(ec, headerBottom, viewArea);
+                    }
                 }
             }
             finally
@@ -213,7 +258,7 @@ namespace DalleTro.RadioNetworkEditor
         /// </summary>
         private void PositionControlsLater()
         {
-            if (m_positionPending || m_embeddedControls.Count == 0)
+            if (m_positionPending || (m_embeddedControls.Count == 0 && m_controlsToDispose.Count == 0))
                 return;
 
             if (IsHandleCreated && !IsDisposed)
@@ -241,14 +286,22 @@ namespace DalleTro.RadioNetworkEditor
 
             if (visible)
             {
-                //inside the cell's grid lines
+                //inside the cell's grid lines, in the host's coordinates
                 rc.Inflate(-1, -1);
+                if (Host != this)
+                    rc.Offset(-Host.Left, -Host.Top);
                 if (ec.Control.Bounds != rc)
                     ec.Control.Bounds = rc;
             }
 
             if (ec.Control.Visible != visible)
                 ec.Control.Visible = visible;
+
+            if (ec.Control.Parent != Host)
+            {
+                Host.Controls.Add(ec.Control);
+                ec.Control.BringToFront();
+            }
         }
 
         /// <summary>
@@ -257,7 +310,17 @@ namespace DalleTro.RadioNetworkEditor
         /// </summary>
         private Rectangle GetCellBounds(ListViewItem item, int col)
         {
-            Rectangle row = item.Bounds;
+            Rectangle row;
+            try
+            {
+                row = item.Bounds;
+            }
+            catch (Exception)
+            {
+                //no item places yet: try again after the current changes
+                PositionControlsLater();
+                return Rectangle.Empty;
+            }
 
             int left = row.Left;
             int colDisplayIndex = Columns[col].DisplayIndex;
@@ -295,60 +358,86 @@ namespace DalleTro.RadioNetworkEditor
         }
 
         /// <summary>
-        /// Client area where items show (less mono's scroll bars, which are child controls)
+        /// Client area where items show (on mono, its item control: less the scroll bars)
         /// </summary>
         private Rectangle GetViewArea()
         {
-            Rectangle rc = ClientRectangle;
+            if (Host != this)
+                return Host.Bounds;
 
-            if (m_monoVScroll != null && m_monoVScroll.Visible)
-                rc.Width = Math.Max(0, Math.Min(rc.Right, m_monoVScroll.Left) - rc.Left);
-            if (m_monoHScroll != null && m_monoHScroll.Visible)
-                rc.Height = Math.Max(0, Math.Min(rc.Bottom, m_monoHScroll.Top) - rc.Top);
+            return ClientRectangle;
+        }
 
-            return rc;
+        private bool IsMonoUpdating
+        {
+            get
+            {
+                if (m_monoItemControl == null || s_monoUpdating == null)
+                    return false;
+
+                try
+                {
+                    return (bool)s_monoUpdating.GetValue(this);
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            }
+        }
+
+        private static FieldInfo GetListViewField(string name)
+        {
+            try
+            {
+                return typeof(ListView).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private object GetListViewFieldValue(string name)
+        {
+            FieldInfo fi = GetListViewField(name);
+            if (fi == null)
+                return null;
+
+            try
+            {
+                return fi.GetValue(this);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         private void HookMonoParts()
         {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            m_monoItemControl = GetListViewFieldValue("item_control") as Control;
+            if (m_monoItemControl == null)
+                return;
 
-            try
-            {
-                FieldInfo fi;
-
-                fi = typeof(ListView).GetField("h_scroll", flags);
-                if (fi != null)
-                    m_monoHScroll = fi.GetValue(this) as ScrollBar;
-
-                fi = typeof(ListView).GetField("v_scroll", flags);
-                if (fi != null)
-                    m_monoVScroll = fi.GetValue(this) as ScrollBar;
-
-                fi = typeof(ListView).GetField("header_control", flags);
-                if (fi != null)
-                    m_monoHeader = fi.GetValue(this) as Control;
-            }
-            catch (Exception)
-            {
-                m_monoHScroll = null;
-                m_monoVScroll = null;
-                m_monoHeader = null;
-            }
+            m_monoHScroll = GetListViewFieldValue("h_scroll") as ScrollBar;
+            m_monoVScroll = GetListViewFieldValue("v_scroll") as ScrollBar;
+            m_monoHeader = GetListViewFieldValue("header_control") as Control;
 
             if (m_monoHScroll != null)
             {
-                m_monoHScroll.ValueChanged += new EventHandler(MonoScrollBar_Changed);
-                m_monoHScroll.VisibleChanged += new EventHandler(MonoScrollBar_Changed);
+                m_monoHScroll.ValueChanged += new EventHandler(MonoView_Changed);
+                m_monoHScroll.VisibleChanged += new EventHandler(MonoView_Changed);
             }
             if (m_monoVScroll != null)
             {
-                m_monoVScroll.ValueChanged += new EventHandler(MonoScrollBar_Changed);
-                m_monoVScroll.VisibleChanged += new EventHandler(MonoScrollBar_Changed);
+                m_monoVScroll.ValueChanged += new EventHandler(MonoView_Changed);
+                m_monoVScroll.VisibleChanged += new EventHandler(MonoView_Changed);
             }
+            m_monoItemControl.SizeChanged += new EventHandler(MonoView_Changed);
         }
 
-        private void MonoScrollBar_Changed(object sender, EventArgs e)
+        private void MonoView_Changed(object sender, EventArgs e)
         {
             PositionControls();
         }
@@ -457,7 +546,8 @@ namespace DalleTro.RadioNetworkEditor
             ec.Item.Focused = true;
             Focus();
 
-            return new MouseEventArgs(e.Button, e.Clicks, c.Left + e.X, c.Top + e.Y, e.Delta);
+            Point pt = PointToClient(c.PointToScreen(e.Location));
+            return new MouseEventArgs(e.Button, e.Clicks, pt.X, pt.Y, e.Delta);
         }
 
         #endregion

@@ -540,7 +540,7 @@ namespace DalleTro.RadioNetworkEditor
 			}
 		}
 
-		private void _MenuFileOpenWorkspace_Click(object sender, System.EventArgs e)
+		public void _MenuFileOpenWorkspace_Click(object sender, System.EventArgs e)
 		{
 			DialogResult result;
 			if (!_RadioNetworkPackExplorer._IsEmpty)
@@ -586,7 +586,7 @@ namespace DalleTro.RadioNetworkEditor
 			}
 		}
 
-		private void _MenuFileOpenNetwork_Click(object sender, System.EventArgs e)
+		public void _MenuFileOpenNetwork_Click(object sender, System.EventArgs e)
 		{
 
 			OpenFileDialog file = new OpenFileDialog();
@@ -670,7 +670,6 @@ namespace DalleTro.RadioNetworkEditor
 
 					if (radioNetwork != null)
 					{
-						_RadioNetworkPackExplorer._RadioNetworkPack.AddRadioNetwork(radioNetwork);
 						_RadioNetworkPackExplorer._RefreshTreeView(radioNetwork);
 						_OpenFillerTab(radioNetwork);
 					}

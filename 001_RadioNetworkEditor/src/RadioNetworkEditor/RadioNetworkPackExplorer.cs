@@ -327,6 +327,128 @@ namespace DalleTro.RadioNetworkEditor
             } 
         }
 
+        private void _OnPopMenuNewWorkspace(object sender, System.EventArgs args)
+        {
+            _MainForm._MenuFileNewWorkspace_Click(sender, args);
+        }
+
+        private void _OnPopMenuDalleTroPack(object sender, System.EventArgs args)
+        {
+            _MainForm._MenuFileOpenWorkspace_Click(sender, args);
+        }
+
+        private void _OnPopMenuCloseRadioNetworkPack(object sender, System.EventArgs args)
+        {
+            _MainForm._MenuFileClose_Click(sender, args);
+        }
+
+        private void _OnPopMenuNewRadioNetwork(object sender, System.EventArgs args)
+        {
+            _MainForm._MenuFileNewNetwork_Click(sender, args);
+        }
+
+        private void _OnPopMenuDalleTro(object sender, System.EventArgs args)
+        {
+            _MainForm._MenuFileOpenNetwork_Click(sender, args);
+        }
+
+        private void _OnPopMenuCopy(object sender, System.EventArgs args)
+        {
+            TreeNode node = _RadioNetworkPackTree.SelectedNode;
+            if (node != null && node.Tag is RadioNetworkObject)
+            {
+                _DoElementsCopy(new RadioNetworkObject[] { node.Tag as RadioNetworkObject });
+            }
+        }
+
+        private void _OnPopMenuFlashLeds(object sender, System.EventArgs args)
+        {
+            TreeNode node = _RadioNetworkPackTree.SelectedNode;
+            if (node != null && node.Tag is BaseIpRadio)
+            {
+                BaseIpRadio device = node.Tag as BaseIpRadio;
+                SubTemplateInfo sti = _MainForm.SubTemplates.Find(x => x.FileName == device.SubTemplateFile);
+                if (sti == null)
+                {
+                    _MainForm.UpdateMessageBox(String.Format("Cannot flash the LEDs of '{0}': unknown device type.", device.ID));
+                    return;
+                }
+
+                IpScan ipScan = new IpScan();
+                ipScan.FlashLed(sti, Utils.FormatMac(device.MacAddress));
+                _MainForm.UpdateMessageBox(String.Format("Flashing the LEDs of '{0}'.", device.ID));
+            }
+        }
+
+        private void _OnPopMenuChangeToRepeater(object sender, System.EventArgs args)
+        {
+            _ChangeOpMode("Repeater");
+        }
+
+        private void _OnPopMenuChangeToRemote(object sender, System.EventArgs args)
+        {
+            _ChangeOpMode("Remote");
+        }
+
+        private void _ChangeOpMode(string operatingMode)
+        {
+            TreeNode node = _RadioNetworkPackTree.SelectedNode;
+            if (node != null && node.Tag is BaseRadio)
+            {
+                BaseRadio radio = node.Tag as BaseRadio;
+                RadioNetwork radioNetwork = radio.RadioNetwork;
+
+                radioNetwork.ChangeOpMode(radio, operatingMode);
+
+                _RefreshTreeView(radioNetwork);
+                RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(radioNetwork);
+                if (viewer != null)
+                    viewer._ReloadNetworkObjects();
+                RadioNetworkObject changed = radioNetwork.GetRadioNetworkObject(radio.ID);
+                if (changed != null)
+                    _SelectObject(changed);
+                (this._Root.Tag as _NodeInfo).SetModified(true);
+            }
+        }
+
+        private void _DoDeleteRadioNetworkObject(TreeNode node)
+        {
+            if (node == null || !(node.Tag is RadioNetworkObject))
+                return;
+
+            RadioNetworkObject radio = node.Tag as RadioNetworkObject;
+            RadioNetwork radioNetwork = radio.RadioNetwork;
+
+            if (_MainForm.LocationLocked)
+            {
+                MessageBox.Show(_MainForm, "Location locked, no unit can be removed.", "Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+            else
+            {
+                if (MessageBox.Show(_MainForm, string.Format("Are you sure you want to permanently delete \"{0}\"?", radio.ToString()), "Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                {
+                    radioNetwork.DeleteElement(radio);
+                    _RefreshTreeView(radioNetwork);
+
+                    RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(radioNetwork);
+                    if (viewer != null)
+                        viewer._ReloadNetworkObjects();
+                    _MainForm._RadioDiagnosticView.ForceReload();
+                }
+            }
+        }
+
+        public void _DoElementsCopy(RadioNetworkObject[] radioNetworkObjects)
+        {
+            ClipBoard.RadioNetworkObjects.Clear();
+            foreach (RadioNetworkObject rno in radioNetworkObjects)
+            {
+                if (rno is RadioLink)
+                    continue;
+                ClipBoard.RadioNetworkObjects.Add(rno);
+            }
+        }
+
         #endregion
 
         #region Event Handlers

@@ -7,7 +7,6 @@ namespace DalleTro.RadioNetworkEditor
     using global::System.Drawing;
     using global::System.Runtime.CompilerServices;
     using global::System.Windows.Forms;
-    using global::MenuImageLib;
     using global::mbrPropertyGrid; /// <summary>
                                    /// Property panel
                                    /// </summary>

@@ -484,9 +484,13 @@ namespace DalleTro.RadioNetworkEngine
             return rn.SerialMethod == CommunicationMethod.IP_DIAGNOSTIC ? rn.IpAddress + ":" + rn.IpPort : rn.SerialPort;
         }
 
-        /// <summary>Runs a RadioAccessThread operation in this thread; its log's last line becomes the task's progress.</summary>
+        /// <summary>
+        /// Runs a RadioAccessThread operation in this thread; its log's last line becomes the task's progress.
+        /// The port is tried first because RadioAccessThread opens it with a message box on failure.
+        /// </summary>
         private bool Access(RadioTask task, BaseRadio radio, string otherParam, Action<RadioAccessThread> operation)
         {
+            WithSerial(task, ri => true);
             RadioAccessThread rat = new RadioAccessThread(task.RadioNetwork, radio, false);
             rat.OtherParam = otherParam;
             try

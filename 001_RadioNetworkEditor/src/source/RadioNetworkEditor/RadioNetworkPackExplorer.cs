@@ -251,6 +251,240 @@ namespace DalleTro.RadioNetworkEditor
 			}
 		}
 
+		private void _OnPopMenuSetVisible(object sender, EventArgs args)
+		{
+			TreeNode node = _RadioNetworkPackTree.SelectedNode;
+
+			if (null != node && node.Tag is _FolderNodeInfo)
+			{
+				_FolderNodeInfo ni = node.Tag as _FolderNodeInfo;
+				RadioNetwork rn = ni.Tag as RadioNetwork;
+				foreach(FolderObject fo in rn.Folders)
+				{
+					if (fo.FullPath == ni.FolderPath)
+					{
+						fo.Visible = !fo.Visible;
+						break;
+					}
+				}
+
+				RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(rn);
+				if (null != viewer)
+				{
+					viewer._ReloadNetworkObjects();
+					viewer._Refresh();
+				}
+				_RadioNetworkPackTree.Invalidate();
+				(_Root.Tag as _NodeInfo).SetModified(true);
+			}
+		}
+
+		private void _OnPopMenuZoomAndCenterGroup(object sender, EventArgs args)
+		{
+			TreeNode node = _RadioNetworkPackTree.SelectedNode;
+
+			if (null != node && node.Tag is _FolderNodeInfo)
+			{
+				_FolderNodeInfo ni = node.Tag as _FolderNodeInfo;
+				RadioNetwork rn = ni.Tag as RadioNetwork;
+				_MainForm._OpenFillerTab(rn);
+				RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(rn);
+				if (null != viewer)
+					viewer._ZoomAndCenterGroup(ni.FolderPath);
+			}
+		}
+
+		private void _OnPopMenuZoomAndCenterRadios(object sender, EventArgs args)
+		{
+			TreeNode node = _RadioNetworkPackTree.SelectedNode;
+
+			if (null != node && node.Tag is _NodeInfo && _NodeType.RadioNetwork == (node.Tag as _NodeInfo).NodeType)
+			{
+				RadioNetwork rn = (node.Tag as _NodeInfo).Tag as RadioNetwork;
+				_MainForm._OpenFillerTab(rn);
+				RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(rn);
+				if (null != viewer)
+					viewer.ZoomAndCenterMarkers("radios");
+			}
+		}
+
+		/// <summary>
+		/// Paste the radio of the clipboard into the selected radionetwork
+		/// </summary>
+		private void _OnPopMenuPaste(object sender, EventArgs args)
+		{
+			TreeNode node = _RadioNetworkPackTree.SelectedNode;
+
+			if (null != node && node.Tag is _NodeInfo && _NodeType.RadioNetwork == (node.Tag as _NodeInfo).NodeType)
+			{
+				RadioNetwork rn = (node.Tag as _NodeInfo).Tag as RadioNetwork;
+				_MainForm._OpenFillerTab(rn);
+				RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(rn);
+				if (null != viewer)
+				{
+					int count = rn.RadioNetworkObjects.Count;
+					viewer.Paste();
+					if (count != rn.RadioNetworkObjects.Count)
+						(_Root.Tag as _NodeInfo).SetModified(true);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Ping test of the devices with an IP address in the selected radionetwork, folder or device
+		/// </summary>
+		private void _OnPopMenuPingTest(object sender, EventArgs args)
+		{
+			TreeNode node = _RadioNetworkPackTree.SelectedNode;
+			if (null == node)
+				return;
+
+			RadioNetwork rn = null;
+			string folderPath = null;
+			RadioNetworkObject device = null;
+			if (node.Tag is _NodeInfo)
+			{
+				_NodeInfo ni = node.Tag as _NodeInfo;
+				rn = ni.Tag as RadioNetwork;
+				if (_NodeType.Folder == ni.NodeType)
+					folderPath = ni.FolderPath;
+			}
+			else if (node.Tag is RadioNetworkObject)
+			{
+				device = node.Tag as RadioNetworkObject;
+				rn = device.RadioNetwork;
+			}
+			if (null == rn)
+				return;
+
+			List<PingObject> pingObjects = new List<PingObject>();
+			foreach(RadioNetworkObject rno in rn.RadioNetworkObjects)
+			{
+				if (rno is RadioLink || string.IsNullOrEmpty(rno.IpAddress))
+					continue;
+				if (null != device && rno != device)
+					continue;
+				if (null != folderPath && rno.SubFolder != folderPath && !rno.SubFolder.StartsWith(string.Format("{0}\\", folderPath)))
+					continue;
+				pingObjects.Add(new PingObject(rno.ID, rn.Name, rno.IpAddress));
+			}
+
+			_MainForm._PingTestView.AddPingObjects(pingObjects);
+			_MainForm.BringContentToFront("Ping Test");
+		}
+
+		/// <summary>
+		/// Create a folder in the selected radionetwork or folder
+		/// </summary>
+		private void _OnPopMenuCreateFolder(object sender, EventArgs args)
+		{
+			TreeNode node = _RadioNetworkPackTree.SelectedNode;
+
+			if (null != node && node.Tag is _NodeInfo)
+			{
+				_NodeInfo ni = node.Tag as _NodeInfo;
+
+				if (_NodeType.RadioNetwork == ni.NodeType || _NodeType.Folder == ni.NodeType)
+				{
+					RadioNetwork rn = ni.Tag as RadioNetwork;
+
+					while(true)
+					{
+						frmRename f = new frmRename("Create Folder");
+						f.Tag = "New Folder";
+						if (DialogResult.Cancel == f.ShowDialog())
+							break;
+
+						string name = f.Tag as string;
+						if (null == name || name.Trim().Length == 0)
+							break;
+						name = name.Trim();
+						if (name.Contains("\\"))
+						{
+							MessageBox.Show(this, "A folder name cannot contain '\\', please retry", "Retry", MessageBoxButtons.OK, MessageBoxIcon.Error);
+							continue;
+						}
+
+						string path = (ni.FolderPath == string.Empty) ? name : string.Format("{0}\\{1}", ni.FolderPath, name);
+						if (rn.FolderExist(path))
+						{
+							MessageBox.Show(this, "The folder '" + path + "' already exists, please retry", "Retry", MessageBoxButtons.OK, MessageBoxIcon.Error);
+							continue;
+						}
+
+						rn.AddFolder(path, true);
+						_RefreshTreeView(rn);
+						TreeNode folderNode = _GetFolderNode(path);
+						if (null != folderNode)
+							_RadioNetworkPackTree.SelectedNode = folderNode;
+						(_Root.Tag as _NodeInfo).SetModified(true);
+						break;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Remove the selected radionetwork from the workspace (its file is kept), or the selected folder (its devices go to the parent folder)
+		/// </summary>
+		private void _OnPopMenuDeleteTreeNode(object sender, EventArgs args)
+		{
+			TreeNode node = _RadioNetworkPackTree.SelectedNode;
+			if (null == node || !(node.Tag is _NodeInfo))
+				return;
+
+			_NodeInfo ni = node.Tag as _NodeInfo;
+			RadioNetwork rn = ni.Tag as RadioNetwork;
+			if (null == rn)
+				return;
+
+			if (_NodeType.RadioNetwork == ni.NodeType)
+			{
+				if (MessageBox.Show(_MainForm,
+					string.Format("Are you sure you want to remove the network \"{0}\" from the workspace?\n(The network file is not deleted.)", rn.ToString()),
+					"Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+					return;
+
+				_MainForm._CloseFillerTab(rn);
+				_MainForm.RemoveNetwork(rn);
+				_RadioNetworkPack.RadioNetworks.Remove(rn);
+				node.Remove();
+				_MainForm._RadioDiagnosticView.ForceReload();
+				(_Root.Tag as _NodeInfo).SetModified(true);
+			}
+			else if (_NodeType.Folder == ni.NodeType)
+			{
+				FolderObject fo = new FolderObject(ni.FolderPath);
+				if (MessageBox.Show(_MainForm,
+					string.Format("Are you sure you want to remove the folder \"{0}\"?\nIts devices will be moved to {1}.", fo.FullPath, (fo.Parent == string.Empty) ? "the network" : string.Format("the folder \"{0}\"", fo.Parent)),
+					"Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+					return;
+
+				//remove the folder and its subfolders
+				for(int i = rn.Folders.Count - 1; i >= 0; i--)
+				{
+					FolderObject sub = rn.Folders[i];
+					if (sub.FullPath == fo.FullPath || sub.FullPath.StartsWith(string.Format("{0}\\", fo.FullPath)))
+						rn.Folders.RemoveAt(i);
+				}
+				//move their devices to the parent folder
+				foreach(RadioNetworkObject rno in rn.RadioNetworkObjects)
+				{
+					if (rno.SubFolder == fo.FullPath || rno.SubFolder.StartsWith(string.Format("{0}\\", fo.FullPath)))
+						rno.SubFolder = fo.Parent;
+				}
+
+				_RefreshTreeView(rn);
+				RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(rn);
+				if (null != viewer)
+				{
+					viewer._ReloadNetworkObjects();
+					viewer._Refresh();
+				}
+				(_Root.Tag as _NodeInfo).SetModified(true);
+			}
+		}
+
 		private void RenameFolder()
 		{
 			if (_RadioNetworkPackTree.SelectedNode.Tag is _NodeInfo)

@@ -98,6 +98,50 @@ namespace DalleTro.RadioNetworkEditor {
 		};
 		#endregion
 
+		#region Members
+		private const int _IMG_IDX_MASTER = 1;
+		private const int _IMG_IDX_REPEATER = 2;
+		private const int _IMG_IDX_REMOTE = 4;
+		private const int _IMG_IDX_RADIONETWORK = 7;
+		private const int _IMG_IDX_NEW_RADIONETWORK = 8;
+		private const int _IMG_IDX_SAVE = 10;
+		private const int _IMG_IDX_DELETE = 11;
+		private const int _IMG_IDX_PASTE = 17;
+		private const int _IMG_IDX_FOLDER = 22;
+		private const int _IMG_IDX_OPEN_RADIONETWORK = 24;
+		private const int _IMG_IDX_LINK = 25;
+		private const int _IMG_IDX_GLOBE = 26;
+		private const int _IMG_IDX_IPSERIES = 27;
+		private const int _IMG_IDX_UPLOAD = 28;
+		private const int _IMG_IDX_DOWNLOAD = 29;
+		private const int _IMG_IDX_EMBEDDED = 32;
+		private const int _IMG_IDX_CHART = 33;
+
+		private const string _FOLDER_UNKNOWN = "Unknown";
+
+		private System.ComponentModel.IContainer components = null;
+		private System.Windows.Forms.TreeView _RadioNetworkPackTree;
+		private System.Windows.Forms.ImageList _ExplorerImageList;
+		private System.Windows.Forms.ColorDialog colorDialog;
+
+		private TreeNode _Root;
+		public MainForm _MainForm;
+		private int nError = 0;
+		private bool _replaceMode = false;
+
+		private bool _StartDrag = false;
+		private RadioNetworkObject _DragObject = null;
+		private Point _StartDragPos = Point.Empty;
+
+		public RadioNetworkPackExplorer() {
+			InitializeComponent();
+
+			this._Root = new TreeNode("Empty", 0, 0);
+			this._Root.Tag = new _RadioNetworkNodeInfo("[Empty]", _NodeType.Root, null);
+			this._RadioNetworkPackTree.Nodes.Add(this._Root);
+		}
+		#endregion
+
 		#region "Verify"
 
 		private bool VerifyChannelValidity(BaseRadio radio) {
@@ -314,6 +358,10 @@ namespace DalleTro.RadioNetworkEditor {
 			return ri.Modified;
 		}
 		public bool _Modified { get { return this._IsNodeModified(this._Root); } }
+		public bool Modified {
+			get { return this._Modified; }
+			set { (this._Root.Tag as _NodeInfo).SetModified(value); }
+		}
 
 		#endregion
 
