@@ -102,9 +102,9 @@ namespace RadioStandIn
             Attr special = t.Attrs.FirstOrDefault(a => a.GetDiag == cmd.ToString() && cmd != 20 && a.Vectors.Count == 0 && r.V.ContainsKey(a.Name));
             switch (cmd)
             {
-                case 20:    // read parameters by vector: vector, value byte (values span their vectors, most significant first)
+                case 20:    // read parameters by vector: vector, value byte (values span their vectors, most significant first); no vector: all
                     List<byte> body = new List<byte> { 100 };
-                    foreach (byte v in data)
+                    foreach (byte v in data.Length > 0 ? data : t.Attrs.Where(a => r.V.ContainsKey(a.Name)).SelectMany(a => a.Vectors).Take(120).ToArray())
                     {
                         Attr a = t.Attrs.FirstOrDefault(x => x.Vectors.Contains(v) && r.V.ContainsKey(x.Name));
                         if (a == null) continue;

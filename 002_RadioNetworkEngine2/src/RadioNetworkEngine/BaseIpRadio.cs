@@ -91,8 +91,24 @@ namespace DalleTro.RadioNetworkEngine
             SnmpInterface snmp = new SnmpInterface(this, options.ReadCommunity, options.WriteCommunity, options.Timeout);
             if (!snmp.ReadAttribute(ref list, IpAddress, SubTemplate.DynamicRadioName))
                 return;
+            CustomizedAttribute ca = customized_attributes.Find(x => x.AttributeName == SubTemplate.DynamicRadioName);
+            if (ca == null)
+                customized_attributes.Add(new CustomizedAttribute(SubTemplate.DynamicRadioName, list));
+            else
+                ca.Value = list;
+            UpdateDyanmicRadios();
+        }
+
+        /// <summary>Rebuilds DynamicRadios from the last value read of the sub-template's DynamicRadio attribute.</summary>
+        public void UpdateDyanmicRadios()
+        {
+            if (SubTemplate == null || !SubTemplate.DynamicRadio)
+                return;
+            CustomizedAttribute ca = customized_attributes.Find(x => x.AttributeName == SubTemplate.DynamicRadioName);
+            if (ca == null || ca.Value == null)
+                return;
             dynamic_radios.Clear();
-            foreach (string line in list.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string line in ca.Value.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] words = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                 int slot;

@@ -135,6 +135,7 @@ namespace DalleTro.RadioNetworkEditor {
 
 		public RadioNetworkPackExplorer() {
 			InitializeComponent();
+			this._RadioNetworkPackTree.TreeViewNodeSorter = new NodeSorter();
 
 			this._Root = new TreeNode("Empty", 0, 0);
 			this._Root.Tag = new _RadioNetworkNodeInfo("[Empty]", _NodeType.Root, null);
