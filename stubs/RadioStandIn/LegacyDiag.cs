@@ -28,7 +28,7 @@ namespace RadioStandIn
         const int Segments = 2048, SegmentSize = 128;
         readonly Network net;
         readonly Link link;
-        bool at;
+        bool at, lineEnd;
         volatile bool sniffing;
 
         public LegacySession(Network n, Link l) { net = n; link = l; }
@@ -55,6 +55,8 @@ namespace RadioStandIn
                     else if (line.Length > 0) { At(line.ToString()); line.Clear(); }
                     continue;
                 }
+                if (lineEnd && (link.Peek(0) == '\n' || link.Peek(0) == '\r')) { link.Take(1); continue; }   // the rest of "ATA\r\n"
+                lineEnd = false;
                 // "+++" with nothing after it for a while: AT command mode
                 if (link.Peek(0) == '+' && !link.WaitFor(4, 400) && link.Count == 3 && link.Peek(1) == '+' && link.Peek(2) == '+')
                 {
@@ -267,7 +269,7 @@ namespace RadioStandIn
                 Attr get = r.T.Attrs.FirstOrDefault(a => a.GetAT != "" && a.GetAT.ToUpperInvariant() == u && r.V.ContainsKey(a.Name));
                 Attr set = r.T.Attrs.FirstOrDefault(a => a.SetAT != "" && u.StartsWith(a.SetAT.ToUpperInvariant()) && !a.ReadOnly && r.V.ContainsKey(a.Name));
                 if (u == "AT" || u == "AT&W") reply = "OK";
-                else if (u == "ATA") { at = false; reply = "OK"; }
+                else if (u == "ATA") { at = false; lineEnd = true; reply = "OK"; }
                 else if (u.StartsWith("AT&F")) { net.Defaults(r, u != "AT&F1"); reply = "OK"; }
                 else if (get != null) reply = Network.Live(r, get) + "\r\nOK";
                 else if (set != null)

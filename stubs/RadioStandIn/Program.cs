@@ -47,21 +47,22 @@ namespace RadioStandIn
             Network net = Network.Load(file, templates, local);
             LegacySession.Prepare(net, firmware);
             V6Session.Prepare(net);
-            Console.WriteLine("network {0}: template {1}, {2} radios, local radio {3}", net.File, net.T.Name, net.Radios.Count, net.Local);
+            Console.WriteLine("network {0}: template {1}, {2} radios, local radio {3}", net.File, net.T.Name, net.Radios.Count, net.Local == null ? "none" : net.Local.Id);
 
-            Func<Link, bool> diag = null;
-            if (net.Radios.Any(r => r.Kind == Kind.Legacy)) diag = l => { new LegacySession(net, l).Run(); return true; };
-            if (net.Radios.Any(r => r.Kind == Kind.Pico)) diag = l => { new V6Session(net, l, password).Run(); return true; };
+            // the diagnostic protocol of the network's serial (legacy) or Pico (V6) radios, on its TCP port and the pty
+            Action<Link> diag = null;
+            if (net.Radios.Any(r => r.Kind == Kind.Legacy)) diag = l => new LegacySession(net, l).Run();
+            if (net.Radios.Any(r => r.Kind == Kind.Pico)) diag = l => new V6Session(net, l, password).Run();
             string protocol = net.T.UseUAV6 ? "V6" : "legacy";
             if (diag != null)
             {
                 Open(string.Format("diagnostic tcp {0}:{1} ({2}, {3})", net.IpAddress, net.IpPort, protocol, net.Method), () =>
                 {
                     if (!Network.Loopback(net.IpAddress) || net.IpPort <= 0) throw new Exception("not a loopback address and port");
-                    TcpPort.Listen(net.IpAddress, net.IpPort, l => diag(l));
+                    TcpPort.Listen(net.IpAddress, net.IpPort, diag);
                     return string.Format("diagnostic tcp {0}:{1} ({2}, {3})", net.IpAddress, net.IpPort, protocol, net.Method);
                 });
-                if (pty != null) Open("serial " + pty, () => Pty.Start(pty, l => diag(l)) + " (" + protocol + ")");
+                if (pty != null) Open("serial " + pty, () => Pty.Start(pty, diag) + " (" + protocol + ")");
             }
             foreach (Radio r in net.Radios.Where(x => x.Kind == Kind.Ip))
                 Open("snmp udp " + r.Ip + ":161 " + r.Id, () =>

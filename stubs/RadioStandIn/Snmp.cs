@@ -4,7 +4,8 @@
 // The objects: every scalar of the MIBs of the radio's sub-template (and of its slot radios'), instance .0,
 // valued from the network file; the sub-template's attributes with their own OIDs; sysDescr, sysObjectID
 // (the MIB's enterprise + the sub-template Id) and sysUpTime. DescriptionOid starts as the radio's ID,
-// AssociationInfo and the DynamicRadio list are made from the file's links and slot radios when it holds no text.
+// AssociationInfo and the DynamicRadio list (slot, sub-template file, MAC per line, as BaseIpRadio
+// .UpdateDyanmicRadios reads it) are made from the file's links and slot radios when it holds no text.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -291,7 +292,7 @@ namespace RadioStandIn
                 return sb.ToString();
             }
             if (name == radio.T.DynamicRadioName)
-                return string.Concat(radio.Dyn.Select(d => string.Format("{0}\t{1}\t{2}\n", d.Slot, d.Type, d.Mac)));
+                return string.Concat(radio.Dyn.Select(d => string.Format("{0}\t{1}\t{2}\n", d.Slot, d.SubTemplateFile, d.Mac)));   // slot, sub-template file, MAC
             return v;
         }
     }

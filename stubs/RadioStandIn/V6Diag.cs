@@ -101,7 +101,7 @@ namespace RadioStandIn
                     string given = Encoding.ASCII.GetString(p.Skip(2).TakeWhile(b => b != 0).ToArray());
                     bool ok = password == null || given == password;
                     loggedIn |= ok;
-                    return new byte[] { cmd, (byte)(ok ? 0 : 2) };   // readBuffer[12]: 0 ok, 2 login invalid
+                    return new byte[] { cmd, p.Length > 0 ? p[0] : (byte)1, (byte)(ok ? 0 : 2) };   // [login][sub][error]: 0 ok, 2 login invalid
                 case Special: return p.Length == 0 ? null : Spec(r, p);
             }
             return null;

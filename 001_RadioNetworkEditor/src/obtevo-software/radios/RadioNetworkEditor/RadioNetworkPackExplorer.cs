@@ -294,6 +294,9 @@ namespace DalleTro.RadioNetworkEditor
                             new System.EventHandler(_OnPopMenuFlashLeds));
                         menuCommands.Add(mItem);
                     }
+                    mItem = new MenuCommand("LAN Connected Devices...",
+                        new System.EventHandler(_OnPopMenuLanConnectedDevices));
+                    menuCommands.Add(mItem);
                 }
                 mItem = new MenuCommand("-", (ImageList)null, 0, (System.EventHandler)null);
                 menuCommands.Add(mItem);
@@ -378,6 +381,13 @@ namespace DalleTro.RadioNetworkEditor
                     _IMG_IDX_DELETE, new System.EventHandler(_OnPopMenuDeleteLinks));
                 menuCommands.Add(mItem);
             }
+        }
+
+        private void _OnPopMenuLanConnectedDevices(object sender, EventArgs args)
+        {
+            BaseIpRadio radio = _SelectedObject as BaseIpRadio;
+            if (null != radio)
+                new frmLanConnectedDevices(_MainForm, radio).ShowDialog();
         }
 
         public void _PopulateLinkPopMenu(RadioNetworkObject rno, ArrayList menuCommands)
