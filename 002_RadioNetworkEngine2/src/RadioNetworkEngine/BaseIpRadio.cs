@@ -21,6 +21,30 @@ namespace DalleTro.RadioNetworkEngine
 
         [RadioNetworkProperty]
         [Browsable(false)]
+        public override double Latitude
+        {
+            get { return base.Latitude; }
+            set { base.Latitude = value; }
+        }
+
+        [RadioNetworkProperty]
+        [Browsable(false)]
+        public override double Longitude
+        {
+            get { return base.Longitude; }
+            set { base.Longitude = value; }
+        }
+
+        [RadioNetworkProperty]
+        [Browsable(false)]
+        public override string IpAddress
+        {
+            get { return base.IpAddress; }
+            set { base.IpAddress = value; }
+        }
+
+        [RadioNetworkProperty]
+        [Browsable(false)]
         public string MacAddress
         {
             get { return mac_address; }

@@ -1535,7 +1535,7 @@ namespace DalleTro.RadioNetworkEngine
 
             buffer[0] = (byte)(cnt - 1);
 
-            if (comport.IsOpen)
+            if (comport.IsOpen || (IsIpDiagMode && tcpclnt.Connected))
             {
                 SendData(buffer, cnt);
                 Thread.Sleep(200);
