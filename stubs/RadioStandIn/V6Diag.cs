@@ -165,7 +165,10 @@ namespace RadioStandIn
                 case 1: return Upgrade(r, p);
                 case 2: for (int i = 0; i < 8; i++) r.NoiseTables[i] = Enumerable.Repeat((byte)255, Pattern(r).Count).ToArray(); Console.WriteLine("v6 {0}: statistics cleared", r.Id); return ok(new byte[0]);
                 case 3: Console.WriteLine("v6 {0}: parameters saved", r.Id); return ok(new byte[0]);
-                case 4: r.Boot = DateTime.UtcNow; Console.WriteLine("v6 {0}: reset", r.Id); return ok(new byte[0]);
+                case 4:     // reset: the uptime starts again from 0
+                    r.Boot = DateTime.UtcNow;
+                    foreach (Attr a in r.T.Attrs.Where(x => x.Name.Contains("SysTime") && r.V.ContainsKey(x.Name))) r.V[a.Name] = "0";
+                    Console.WriteLine("v6 {0}: reset", r.Id); return ok(new byte[0]);
                 case 5:     // noise / RSSI per hop channel, as magnitudes: get (action 0, 2) or clear (1, 3)
                     if (p.Length < 3) return null;
                     int table = (p[1] >= 2 ? 6 : 0) + p[2];

@@ -325,9 +325,9 @@ namespace DalleTro.RadioNetworkEditor
                 try
                 {
                     rnp.Save(new ErrorEventHandler(ErrorEventHandler));
-                    Settings.Default.LastLoadedWorkspace = rnp.BaseUri + "\\" + rnp.RadioNetworkPackFileName;
+                    Settings.Default.LastLoadedWorkspace = Path.Combine(rnp.BaseUri, rnp.RadioNetworkPackFileName);
                     Settings.Default.Save();
-                    _MainForm.AddMRU(rnp.BaseUri + "\\" + rnp.RadioNetworkPackFileName);
+                    _MainForm.AddMRU(Path.Combine(rnp.BaseUri, rnp.RadioNetworkPackFileName));
                 }
                 catch (Exception ex2)
                 {

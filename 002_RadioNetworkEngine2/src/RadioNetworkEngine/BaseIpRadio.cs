@@ -45,6 +45,14 @@ namespace DalleTro.RadioNetworkEngine
 
         [RadioNetworkProperty]
         [Browsable(false)]
+        public override string SubFolder
+        {
+            get { return base.SubFolder; }
+            set { base.SubFolder = value; }
+        }
+
+        [RadioNetworkProperty]
+        [Browsable(false)]
         public string MacAddress
         {
             get { return mac_address; }

@@ -151,7 +151,7 @@ namespace Crownwood.Magic.Controls
             get => _selected;
             set
             {
-                if (value == _selected || (value != null && !_pages.Contains(value))) return;
+                if (value == null || value == _selected || !_pages.Contains(value)) return; // as the library: a null page is not selected
                 if (_selected != null) _selected.Visible = false;
                 _selected = value;
                 if (_selected != null)

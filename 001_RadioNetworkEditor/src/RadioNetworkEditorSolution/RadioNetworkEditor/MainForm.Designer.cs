@@ -970,6 +970,7 @@ namespace DalleTro.RadioNetworkEditor
             // 
             // timerTask
             // 
+            timerTask.Enabled = true;
             timerTask.Interval = 1000;
             timerTask.Tick += new System.EventHandler(timerTask_Tick);
             // 

@@ -1063,8 +1063,8 @@ namespace DalleTro.RadioNetworkEditor
                         (start.ParentObject as BasePicoRadio).Children.Remove(end.ParentObject);
                     }
 
-                    BaseLinkElement bl = _radioNetwork.AddLink(start, end);
-                    _ShowRadioLink(bl as RadioLink, _links);
+                    _radioNetwork.AddRadioLink(startRadio, endRadio);
+                    _ShowRadioLinks();
                 }
             }
         }
