@@ -155,26 +155,6 @@ namespace RadioNetworkEditor.Tests
             timer.Start();
         }
 
-        /// <summary>Answers the next OpenFileDialog (under mono a form of its own) with the path.</summary>
-        private static void AnswerFileDialog(string path)
-        {
-            Timer timer = new Timer { Interval = 50 };
-            DateTime until = DateTime.Now.AddSeconds(30);
-            timer.Tick += (s, e) =>
-            {
-                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && Ui.Get<object>(x, "owner") is FileDialog);
-                if (f == null && DateTime.Now < until)
-                    return;
-                timer.Dispose();
-                if (f == null)
-                    return;
-                FileDialog dialog = (FileDialog)Ui.Get<object>(f, "owner");
-                Ui.Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
-                Ui.Get<Button>(dialog, "openSaveButton").PerformClick();
-            };
-            timer.Start();
-        }
-
         private static void Click(Form f, string button)
         {
             Ui.Get<Button>(f, button).PerformClick();
@@ -307,7 +287,7 @@ namespace RadioNetworkEditor.Tests
 
                 InDialog<frmLocal>(() => { Select(rn); Toolbar("toolStripLocal"); }, f =>
                 {
-                    AnswerFileDialog(firmware);
+                    Ui.AnswerFileDialog(firmware);
                     AnswerMessageBox(boxes);
                     Click(f, "btnFirmware");
                     status = Ui.Get<ToolStripStatusLabel>(f, "toolStripStatus").Text;
@@ -403,7 +383,7 @@ namespace RadioNetworkEditor.Tests
                 Menu(rn, "_OnPopMenuQueryLocalUA");
 
                 RadioTask task = Assert.Single(tasks);
-                Assert.True(Ui.WaitFor(() => task.State == RadioTask.TaskState.Processed || task.State == RadioTask.TaskState.Failed, 30));
+                Assert.True(Desk.Ran(task, 30));
                 Assert.Equal("Local unit is Well", task.Progress);
                 Assert.Same(rn.GetRadioNetworkObject("Well"), task.TaskObject);
             }

@@ -56,26 +56,6 @@ namespace RadioNetworkEditor.Tests
             settings.GetType().GetMethod(method, Type.EmptyTypes).Invoke(settings, null);
         }
 
-        /// <summary>Answers the next OpenFileDialog (under mono a form of its own) by typing the path and pressing Open.</summary>
-        private static void AnswerFileDialog(string path)
-        {
-            Timer timer = new Timer { Interval = 50 };
-            DateTime until = DateTime.Now.AddSeconds(30);
-            timer.Tick += (s, e) =>
-            {
-                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && Ui.Get<object>(x, "owner") is FileDialog);
-                if (f == null && DateTime.Now < until)
-                    return;
-                timer.Dispose();
-                if (f == null)
-                    return;
-                FileDialog dialog = (FileDialog)Ui.Get<object>(f, "owner");
-                Ui.Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
-                Ui.Get<Button>(dialog, "openSaveButton").PerformClick();
-            };
-            timer.Start();
-        }
-
         /// <summary>A workspace Site.otp in the test folder holding the given networks ("Name:Template.ott"), written through the engine.</summary>
         private string Workspace(params string[] networks)
         {
@@ -170,7 +150,7 @@ namespace RadioNetworkEditor.Tests
             string otp = Workspace("Pipe:SerialFH900.ott", "Mesh:Pico900.ott");
             Run(Ui.OpenMainForm(), form =>
             {
-                AnswerFileDialog(otp);
+                Ui.AnswerFileDialog(otp);
                 Ui.Click(form, "_MenuFileOpenWorkspace");
 
                 Assert.Equal(new[] { "Pipe", "Mesh" }, Networks(form));
@@ -188,12 +168,12 @@ namespace RadioNetworkEditor.Tests
             EngineFileTests.NewNetwork(other, "Campus", "IPSeries.ott").Save();
             Run(Ui.OpenMainForm(), form =>
             {
-                AnswerFileDialog(Path.Combine(dir, "Mesh.otd"));
+                Ui.AnswerFileDialog(Path.Combine(dir, "Mesh.otd"));
                 Ui.Click(form, "_MenuFileOpenNetwork");
                 Assert.Equal(new[] { "Pipe", "Mesh" }, Networks(form));
                 Assert.Equal(new[] { "Mesh [Pico900]" }, TabTitles(form));
 
-                AnswerFileDialog(Path.Combine(other, "Campus.otd"));
+                Ui.AnswerFileDialog(Path.Combine(other, "Campus.otd"));
                 Ui.Click(form, "_MenuFileOpenNetwork");
                 Assert.Equal(new[] { "Pipe", "Mesh", "Campus" }, Networks(form));
                 Assert.Contains("Campus [IPSeries]", TabTitles(form));
@@ -237,11 +217,11 @@ namespace RadioNetworkEditor.Tests
             EngineFileTests.NewNetwork(other, "Mesh", "Pico900.ott").Save();
             Run(Ui.OpenMainForm(), form =>
             {
-                AnswerFileDialog(otp);
+                Ui.AnswerFileDialog(otp);
                 Ui.Get<ToolStripButton>(form, "openToolStripButton").PerformClick();
                 Assert.Equal(new[] { "Pipe" }, Networks(form));
 
-                AnswerFileDialog(Path.Combine(other, "Mesh.otd"));
+                Ui.AnswerFileDialog(Path.Combine(other, "Mesh.otd"));
                 Ui.Get<ToolStripButton>(form, "openToolStripButton").PerformClick();
                 Assert.Equal(new[] { "Pipe", "Mesh" }, Networks(form));
                 Assert.Contains("Mesh [Pico900]", TabTitles(form));

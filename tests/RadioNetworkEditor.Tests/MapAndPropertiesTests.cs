@@ -324,7 +324,8 @@ namespace RadioNetworkEditor.Tests
         /// <summary>Waits until the task ran (processed or failed).</summary>
         public static bool Ran(RadioTask task, int seconds = 60)
         {
-            return Ui.WaitFor(() => task.State == RadioTask.TaskState.Processed || task.State == RadioTask.TaskState.Failed, seconds);
+            return Ui.WaitFor(() => (task.State == RadioTask.TaskState.Processed || task.State == RadioTask.TaskState.Failed)
+                && !Application.OpenForms.OfType<MainForm>().Any(f => Ui.Get<System.ComponentModel.BackgroundWorker>(f, "_backgroundWorker").IsBusy), seconds);
         }
 
         /// <summary>The value shown in the property grid row of that key.</summary>

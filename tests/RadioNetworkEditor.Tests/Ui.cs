@@ -26,6 +26,36 @@ namespace RadioNetworkEditor.Tests
                 f => ClickButton(f, button));
         }
 
+        /// <summary>
+        /// Answers the next OpenFileDialog (under mono a form of its own) by typing the path and pressing Open,
+        /// again while it stays open (a press that comes before the dialog has settled is lost).
+        /// </summary>
+        public static void AnswerFileDialog(string path)
+        {
+            Timer timer = new Timer { Interval = 200 };
+            DateTime until = DateTime.Now.AddSeconds(30);
+            Form f = null;
+            timer.Tick += (s, e) =>
+            {
+                if (f == null)
+                {
+                    f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && Get<object>(x, "owner") is FileDialog);
+                    if (f != null)
+                        f.VisibleChanged += (s2, e2) => timer.Dispose();
+                }
+                if (f == null || DateTime.Now > until)
+                {
+                    if (DateTime.Now > until)
+                        timer.Dispose();
+                    return;
+                }
+                FileDialog dialog = (FileDialog)Get<object>(f, "owner");
+                Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
+                Get<Button>(dialog, "openSaveButton").PerformClick();
+            };
+            timer.Start();
+        }
+
         private static string MessageText(Form f)
         {
             FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
