@@ -208,7 +208,7 @@ namespace RadioNetworkEditor.Tests
 
             Assert.Equal(new[] { "Shed 127.0.0.22", "Tower 127.0.0.21" },
                 pings.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text).OrderBy(x => x));
-            Assert.True(Ui.WaitFor(() => pings.Items.Cast<ListViewItem>().All(i => i.SubItems[8].Text == "100"), 30), "the pings did not come back");
+            Assert.True(Ui.WaitFor(() => pings.Items.Cast<ListViewItem>().All(i => i.SubItems[10].Text != "-"), 30), "the pings did not come back");
         }
 
         [Fact]

@@ -95,10 +95,14 @@ namespace RadioNetworkEditor.Tests
             timer.Start();
         }
 
-        /// <summary>Opens the main window as Main does, without the offer to reopen the last workspace.</summary>
+        /// <summary>
+        /// Opens the main window as Main does, without the offer to reopen the last workspace, its file dialogs
+        /// starting in the temp folder (mono's start, ~/Desktop, is missing on a fresh machine and stops them with a message).
+        /// </summary>
         public static MainForm OpenMainForm()
         {
             Setting("LastLoadedWorkspace", string.Empty);
+            Setting("InitialDir", System.IO.Path.GetTempPath());
             MainForm form = new MainForm();
             form.Show();
             Application.DoEvents();
