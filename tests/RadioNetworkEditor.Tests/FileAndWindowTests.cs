@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Drawing.Printing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using DalleTro.RadioNetworkEditor;
@@ -322,6 +323,45 @@ namespace RadioNetworkEditor.Tests
                     Ui.Get<ToolStripMenuItem>(form, pane[2]).PerformClick();
                     Assert.Equal(string.Empty, box.Text);
                 }
+            });
+        }
+
+        [Fact]
+        public void PageSetupPrintPreviewAndPrintLayTheSelectedMapOnAPage()
+        {
+            string otp = Workspace("Pipe:SerialFH900.ott");
+            Run(Ui.OpenMainForm(), form =>
+            {
+                form.Size = new System.Drawing.Size(1200, 850);
+                RadioNetworkPackExplorer explorer = form._RadioNetworkPackExplorer;
+                explorer._DalleTroPack(otp);
+                Ui.Get<TreeView>(explorer, "_RadioNetworkPackTree").SelectedNode = explorer._GetTreeNode(explorer._RadioNetworkPack.RadioNetworks[0]);
+                Application.DoEvents();
+                PrintDocument document = Ui.Get<PrintDocument>(form, "printDocument");
+                int pages = 0;
+                document.PrintPage += (s, e) => pages++;
+
+                Ui.WhenDialogShown<PageSetupDialog>(d =>
+                {
+                    Ui.Get<RadioButton>(d, "radio_portrait").Checked = true;
+                    Ui.Get<Button>(d, "button_ok").PerformClick();
+                });
+                Ui.Click(form, "_MenuFilePrintSettings");
+                Assert.False(document.DefaultPageSettings.Landscape);
+
+                Ui.WhenShown<PrintPreviewDialog>(f =>
+                {
+                    Ui.WaitFor(() => pages > 0, 10);
+                    f.Close();
+                });
+                Ui.Click(form, "_MenuFilePrintPreview");
+                Assert.Equal(1, pages);
+                Assert.Equal("Pipe", Ui.Get<string>(form, "memoryText"));
+                Assert.Equal(form._GetRadioNetworkViewer(explorer._SelectedObject).ClientSize, Ui.Get<System.Drawing.Bitmap>(form, "memoryImage").Size);
+
+                Ui.WhenDialogShown<PrintDialog>(d => Ui.Get<Button>(d, "accept_button").PerformClick());
+                Ui.Click(form, "_MenuFilePrint");
+                Assert.Equal(2, pages);
             });
         }
 

@@ -19,6 +19,12 @@ namespace RadioNetworkEditor.Tests
             Poll(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible), f => act((T)f));
         }
 
+        /// <summary>Once the form of the common dialog T (under mono a form of its own) opens, runs act on the dialog.</summary>
+        public static void WhenDialogShown<T>(Action<T> act) where T : CommonDialog
+        {
+            Poll(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && Get<object>(f, "owner") is T), f => act((T)Get<object>(f, "owner")));
+        }
+
         /// <summary>Answers the next message box whose text contains <paramref name="text"/> with the button labelled <paramref name="button"/>.</summary>
         public static void AnswerMessageBox(string text, string button)
         {
@@ -28,30 +34,27 @@ namespace RadioNetworkEditor.Tests
 
         /// <summary>
         /// Answers the next OpenFileDialog (under mono a form of its own) by typing the path and pressing Open,
-        /// again while it stays open (a press that comes before the dialog has settled is lost).
+        /// again whenever it shows (a press that comes before the dialog has settled is lost, and mono shows it anew).
         /// </summary>
         public static void AnswerFileDialog(string path)
         {
+            // mono's dialogs start in ~/Desktop and, where a fresh machine lacks it, stop every press with a message
+            System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             Timer timer = new Timer { Interval = 200 };
             DateTime until = DateTime.Now.AddSeconds(30);
             Form f = null;
             timer.Tick += (s, e) =>
             {
                 if (f == null)
-                {
                     f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Visible && Get<object>(x, "owner") is FileDialog);
-                    if (f != null)
-                        f.VisibleChanged += (s2, e2) => timer.Dispose();
-                }
-                if (f == null || DateTime.Now > until)
+                if (DateTime.Now > until)
+                    timer.Dispose();
+                else if (f != null && f.Visible)
                 {
-                    if (DateTime.Now > until)
-                        timer.Dispose();
-                    return;
+                    FileDialog dialog = (FileDialog)Get<object>(f, "owner");
+                    Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
+                    Get<Button>(dialog, "openSaveButton").PerformClick();
                 }
-                FileDialog dialog = (FileDialog)Get<object>(f, "owner");
-                Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
-                Get<Button>(dialog, "openSaveButton").PerformClick();
             };
             timer.Start();
         }
@@ -95,14 +98,10 @@ namespace RadioNetworkEditor.Tests
             timer.Start();
         }
 
-        /// <summary>
-        /// Opens the main window as Main does, without the offer to reopen the last workspace, its file dialogs
-        /// starting in the temp folder (mono's start, ~/Desktop, is missing on a fresh machine and stops them with a message).
-        /// </summary>
+        /// <summary>Opens the main window as Main does, without the offer to reopen the last workspace.</summary>
         public static MainForm OpenMainForm()
         {
             Setting("LastLoadedWorkspace", string.Empty);
-            Setting("InitialDir", System.IO.Path.GetTempPath());
             MainForm form = new MainForm();
             form.Show();
             Application.DoEvents();

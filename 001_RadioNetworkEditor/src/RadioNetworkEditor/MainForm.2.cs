@@ -249,6 +249,7 @@ namespace DalleTro.RadioNetworkEditor
             psDialog.EnableMetric = true;
             PageSettings psettings = printDocument.DefaultPageSettings;
             psDialog.PageSettings = psettings;
+            psDialog.PrinterSettings = printDocument.PrinterSettings;
             if (psDialog.ShowDialog() == DialogResult.OK)
                 printDocument.DefaultPageSettings = psDialog.PageSettings;
         }
