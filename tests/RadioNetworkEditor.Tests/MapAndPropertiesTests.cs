@@ -321,7 +321,7 @@ namespace RadioNetworkEditor.Tests
             Ui.Get<ToolStripButton>(Form._RadioTaskView, "toolStripButtonPlayPause").PerformClick();
         }
 
-        /// <summary>Waits until the task ran (processed or failed).</summary>
+        /// <summary>Waits until the task ran (processed or failed) and the window took its result.</summary>
         public static bool Ran(RadioTask task, int seconds = 60)
         {
             return Ui.WaitFor(() => (task.State == RadioTask.TaskState.Processed || task.State == RadioTask.TaskState.Failed)
