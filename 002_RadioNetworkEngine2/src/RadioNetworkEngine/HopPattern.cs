@@ -56,10 +56,10 @@ namespace DalleTro.RadioNetworkEngine
         public ushort ChSpace { get; private set; }
         public List<uint> Pattern { get { return m_pattern; } }
 
-        /// <summary>Lowest frequency of the pattern in kHz (the transmit frequency for a Seed pattern).</summary>
+        /// <summary>Lowest frequency of the pattern in kHz (the transmit frequency, read in MHz, for a Seed pattern).</summary>
         public double StartFreq
         {
-            get { return Type == HopPatternType.Table ? Edge(true) / 1000.0 : TxFreq; }
+            get { return Type == HopPatternType.Table ? Edge(true) / 1000.0 : TxFreq * 1000.0; }
         }
 
         /// <summary>Highest frequency of the pattern in kHz.</summary>

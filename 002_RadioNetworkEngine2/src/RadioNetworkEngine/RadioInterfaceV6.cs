@@ -2607,6 +2607,7 @@ namespace DalleTro.RadioNetworkEngine
 		{
 			int i = 1;
 			byte[] arrValue = new byte[2];
+			Array.Copy(buffer, DIAG_PROTOCOL_UA_OFFSET, ma, 0, UA_LEN);
 			Array.Copy(buffer, DIAG_PROTOCOL_PAYLOAD_OFFSET + i, arrValue, 0, arrValue.Length);
 			
 			foreach (RadioAttribute ra in radionetwork._RadioTemplate.RadioAttributes)
