@@ -389,6 +389,29 @@ namespace RadioNetworkEditor.Tests
             }
         }
 
+        // ----- Network Scan -----
+
+        [Fact]
+        public void NetworkScanAddsEachPicoRadioOnceWithItsAddress()
+        {
+            RadioNetwork radios = Radios("Pico900.ott");
+            TaskWorkerTests.AddPico(radios, "Pump", "3", "Slave(Remote)", "000F92000003");
+            radios.Save();
+            using (new StandIn(radios.Url))
+            {
+                RadioNetwork rn = OpenInEditor(Empty(radios));
+                for (int scan = 0; scan < 2; scan++)
+                {
+                    Select(rn);
+                    Ui.Click(form, "_MenuToolsDiscoverNetwork");
+                    Assert.True(Ui.WaitFor(() => Ui.Get<RadioTask>(form, "_networkScanTask") == null, 60), "the scan did not end");
+                }
+
+                Assert.Equal(new[] { "000000000001 1", "000000000002 2", "000000000003 3" }, rn.RadioNetworkObjects.OfType<BasePicoRadio>()
+                    .Select(r => Utils.ByteArrayToString(r.MacAddress) + " " + r.CustomizedAttribute[r.ActualUnitAddressKey]));
+            }
+        }
+
         // ----- Network Sniffer, Noise RSSI Level -----
 
         [Fact]
@@ -422,6 +445,7 @@ namespace RadioNetworkEditor.Tests
             {
                 RadioNetwork rn = OpenInEditor(radios);
                 int[] noise = null;
+                double[] khz = null;
                 string pattern = null;
 
                 InDialog<frmNoiseRssi>(() => Menu(rn.GetRadioNetworkObject("Well"), "_OnPopMenuNoiseRssiTable"), f =>
@@ -430,10 +454,13 @@ namespace RadioNetworkEditor.Tests
                     Ui.Get<CheckBox>(f, "chk0").Checked = true;
                     Click(f, "btnGet");
                     noise = Ui.Get<System.Data.DataTable>(f, "m_dataTable").Rows.Cast<System.Data.DataRow>().Select(r => (int)r["Noise"]).ToArray();
+                    ZedGraph.IPointList points = Ui.Get<ZedGraph.ZedGraphControl>(f, "zgc").GraphPane.CurveList[0].Points;
+                    khz = Enumerable.Range(0, points.Count).Select(i => points[i].X).ToArray();
                 }, f => Ui.Get<GroupBox>(f, "gbSignal").Enabled);
 
                 Assert.NotEqual("Read Hop Pattern failed!", pattern);
                 Assert.Equal(new[] { -90, -90, -90 }, noise);
+                Assert.Equal(new[] { 902000.0, 902400.0, 902800.0 }, khz);
             }
         }
 
