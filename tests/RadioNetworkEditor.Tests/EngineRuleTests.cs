@@ -130,6 +130,8 @@ namespace RadioNetworkEditor.Tests
                 new object[] { latDeg, latMin, Math.Round(latSec, 1), north, lngDeg, lngMin, Math.Round(lngSec, 1), east });
             Assert.Equal("51° 8' 34.20\" N", p.ToLatString(COORDINATE_FORMAT.DMS));
             Assert.Equal("-114.075250", p.ToLngString(COORDINATE_FORMAT.D));
+            Assert.Equal("51° 3' 0.00\" N", new PointEx(51.05, 0).ToLatString(COORDINATE_FORMAT.DMS));
+            Assert.Equal("52° 0' 0.00\" N", new PointEx(51.999999999, 0).ToLatString(COORDINATE_FORMAT.DMS));
         }
     }
 }

@@ -108,10 +108,17 @@ namespace RadioNetworkEditor.Tests
         [Fact]
         public void RenameFolderTakesItsDevicesAlong()
         {
-            desk.Open(desk.Ip());
+            RadioNetwork field = desk.Ip();
+            field.Folders.Single().Color = Color.Orange;
+            field.Folders.Single().Visible = false;
+            desk.Open(field);
 
             Rename("Barn");
             desk.Menu(desk.Folder("Yard"), "_OnPopMenuRenameFolder");
+            desk.Explorer._SaveAll();
+
+            FolderObject barn = RadioNetwork.LoadRadioNetwork(Path.Combine(desk.Dir, "Field.otd")).Folders.Single();
+            Assert.Equal(new object[] { "Barn", Color.Orange.ToArgb(), false }, new object[] { barn.FullPath, barn.Color.ToArgb(), barn.Visible });
 
             Assert.Equal("Barn", desk.Radio("Field", "Shed").SubFolder);
             Assert.Null(desk.Folder("Yard"));

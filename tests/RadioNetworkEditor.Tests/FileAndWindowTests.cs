@@ -157,6 +157,11 @@ namespace RadioNetworkEditor.Tests
                 Assert.Equal(new[] { "Pipe", "Mesh" }, Networks(form));
                 Assert.Equal(new[] { "Pipe [SerialFH900]" }, TabTitles(form));
                 Assert.Contains("Site.otp", Ui.Get<MenuItem>(form, "_MenuFileRecentWorkspaces").MenuItems[0].Text);
+
+                Ui.AnswerFileDialog(Workspace("Campus:IPSeries.ott"));
+                Ui.Click(form, "_MenuFileOpenWorkspace");
+                Assert.Equal(new[] { "Campus [IPSeries]" }, TabTitles(form));
+                Assert.Equal(new[] { "Campus" }, Ui.Get<TreeView>(form._RadioNetworkPackExplorer, "_RadioNetworkPackTree").Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
             });
         }
 
@@ -394,9 +399,11 @@ namespace RadioNetworkEditor.Tests
                     Ui.WhenShown<frmOptions>(f =>
                     {
                         Ui.Get<TextBox>(f, "txtReadCommunity").Text = community;
+                        Ui.Get<TextBox>(f, "txtEmailAddress").Text = "ops@example.com";
                         Ui.ClickButton(f, "OK");
                     });
                     Ui.Click(form, "_MenuToolsOptions");
+                    Assert.Equal("ops@example.com", form.Options.EmailAddress);
                 });
                 Ui.Setting("ReadCommunity", "public");
                 Settings("Reload");

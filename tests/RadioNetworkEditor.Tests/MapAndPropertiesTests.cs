@@ -554,6 +554,17 @@ namespace RadioNetworkEditor.Tests
             Assert.Equal(3, plant.RadioNetworkObjects.OfType<BaseRadio>().Count());
             Assert.Same(plant, map._RadioNetwork);
             Assert.Null(desk.Explorer._GetTreeNode(desk.Form._GetRadioNetworkViewer(plant)._RadioNetwork).Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text.StartsWith("Remote1")));
+
+            Ui.WhenShown<frmRename>(f =>
+            {
+                Ui.Get<TextBox>(f, "txtNew").Text = "Works";
+                Ui.Get<Button>(f, "btnOk").PerformClick();
+            });
+            desk.Menu(desk.Node(plant), "_OnPopMenuRenameNetwork");
+            Assert.Equal(new[] { "Works [SerialFH900]" }, Ui.Get<Crownwood.Magic.Controls.TabControl>(desk.Form, "_filler").TabPages.Cast<Crownwood.Magic.Controls.TabPage>().Select(p => p.Title));
+            desk.Tool("toolStripBtnRemote");
+            Desk.Click(map, new System.Drawing.Point(map.Width / 2, map.Height / 2 + 40));
+            Assert.NotNull(desk.Radio("Works", "Remote1"));
         }
 
         [Fact]

@@ -558,8 +558,8 @@ namespace DalleTro.RadioNetworkEditor
 					if (result == DialogResult.Cancel) return;
 					if (result == DialogResult.No) _RadioNetworkPackExplorer.Modified = false;
 					else if (result == DialogResult.Yes) _RadioNetworkPackExplorer._SaveAll();
-					_RadioNetworkPackExplorer._Close();
 				}
+				_RadioNetworkPackExplorer._Close();
 			}
 
 			OpenFileDialog file = new OpenFileDialog();

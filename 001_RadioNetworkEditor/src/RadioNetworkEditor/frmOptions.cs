@@ -85,9 +85,9 @@ namespace DalleTro.RadioNetworkEditor
             m_options.PingCheckerTimeout = (int)(nudPingCheckerTimeout.Value * 1000);
             m_options.PingCheckerRetry = (int)(nudPingCheckerRetry.Value);
 
-            txtEmailAddress.Text = m_options.EmailAddress;
-            txtPort.Text = m_options.PortNumber;
-            txtPassword.Text = m_options.Password;
+            m_options.EmailAddress = txtEmailAddress.Text;
+            m_options.PortNumber = txtPort.Text;
+            m_options.Password = txtPassword.Text;
 
             m_options.Advance = (0 == txtAdvance.Text.CompareTo("ADVANCED_OPTION_PASSWORD"));
 

@@ -36,6 +36,8 @@ namespace DalleTro.RadioNetworkEngine
             double minutes = (v - deg) * 60;
             min = (int)minutes;
             sec = (minutes - min) * 60;
+            if (Math.Round(sec, 2) >= 60) { sec = 0; min++; }
+            if (min == 60) { min = 0; deg++; }
         }
 
         private static string Format(double value, COORDINATE_FORMAT format, char positive, char negative)

@@ -1803,6 +1803,7 @@ namespace DalleTro.RadioNetworkEditor
                 DalleTro.RadioNetworkEngine.RadioNetwork r = _radioNetwork;
                 _radioNetwork = undo.Undo() as DalleTro.RadioNetworkEngine.RadioNetwork;
                 
+                _MainForm._GetFillerTab(r).Tag = _radioNetwork;
                 _MainForm._RadioNetworkPackExplorer._ReplaceTreeViewNode(r, _radioNetwork);
                 _ReloadNetworkObjects();
 

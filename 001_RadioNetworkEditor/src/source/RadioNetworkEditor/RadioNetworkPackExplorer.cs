@@ -514,7 +514,7 @@ namespace DalleTro.RadioNetworkEditor
 							FolderObject sub = rn.Folders[i] as FolderObject;
 							if (sub.FullPath == fo.FullPath || sub.FullPath.StartsWith(string.Format("{0}\\", fo.FullPath) ))
 							{
-								sub = new FolderObject(Utils.ReplaceFirst(sub.FullPath, fo.FullPath, NewPath));
+								sub = new FolderObject(Utils.ReplaceFirst(sub.FullPath, fo.FullPath, NewPath)) { Color = sub.Color, Visible = sub.Visible };
 							}
 							rn.Folders[i] = sub;
 						}
