@@ -184,7 +184,7 @@ namespace RadioNetworkEditor.Tests
         /// <summary>The stand-in's network: serial radios Gate (1), Hill (5) and Pump (7), in a file of its own (Radios.otd).</summary>
         private RadioNetwork Radios(string template)
         {
-            return template == "SerialFH900.ott" ? TaskWorkerTests.SerialNetwork(dir, "Radios") : TaskWorkerTests.PicoNetwork(dir, "Radios");
+            return template == "SerialFH900.ott" ? TaskWorkerTests.SerialNetwork(dir, "Radios") : TaskWorkerTests.PicoNetwork(dir, "Radios", template);
         }
 
         /// <summary>The editor's network on the same port as the stand-in's, without its radios.</summary>
@@ -476,15 +476,13 @@ namespace RadioNetworkEditor.Tests
         [Fact]
         public void ChannelTablesAreReadFromAndWrittenToTheLocalPicoRadio()
         {
-            RadioNetwork radios = Radios("Pico900.ott");
-            radios._RadioTemplate.UseChannelMap = true;
-            radios.ChannelTables[0].Frequency = 902500;
+            RadioNetwork radios = Radios("Pico400FH.ott");
+            radios.ChannelTables[0].Frequency = 406500;
             radios.ChannelTables[0].BwDir = 3;
             radios.Save();
             using (new StandIn(radios.Url))
             {
                 RadioNetwork rn = OpenInEditor(Empty(radios));
-                ChannelMap(rn);
                 string[] read = null;
                 string status = null;
 
@@ -493,16 +491,16 @@ namespace RadioNetworkEditor.Tests
                     DataGridView grid = Ui.Get<DataGridView>(f, "dgvChannels");
                     Click(f, "btnRead");
                     read = new[] { 1, 2 }.Select(c => Convert.ToString(grid[c, 0].Value)).ToArray();
-                    EditCell(grid, 1, 1, "915000");
+                    EditCell(grid, 1, 1, "450000");
                     EditCell(grid, 2, 1, "2");
                     InDialog<frmLogin>(() => Click(f, "btnWriteLocal"), login => Click(login, "btnOk"));
                     status = Ui.Get<Label>(f, "lblStatus").Text;
                 });
 
-                Assert.Equal(new[] { "902500", "3" }, read);
+                Assert.Equal(new[] { "406500", "3" }, read);
                 Assert.Equal("Channel table written and saved.", status);
                 ChannelTable channel = (ChannelTable)TaskWorkerTests.WithV6(radios, v6 => v6.ReadChannelTable())[1];
-                Assert.Equal(915000u, channel.Frequency);
+                Assert.Equal(450000u, channel.Frequency);
                 Assert.Equal(2, channel.BwDir);
             }
         }
@@ -510,9 +508,10 @@ namespace RadioNetworkEditor.Tests
         [Fact]
         public void FrequencyHoppingTableIsReadFromAndWrittenToTheLocalPicoRadio()
         {
-            RadioNetwork radios = Radios("Pico900.ott");
+            RadioNetwork radios = Radios("Pico400FH.ott");
             using (new StandIn(radios.Url))
             {
+                Assert.True(TaskWorkerTests.WithV6(radios, v6 => v6.WriteFreqHoppingTable(radios.FrequencyHoppingTable)));   // the radio's own table (not in a channel-map network's file)
                 RadioNetwork rn = OpenInEditor(Empty(radios));
                 string[] read = null;
                 string status = null;
@@ -534,23 +533,18 @@ namespace RadioNetworkEditor.Tests
             }
         }
 
-        /// <summary>A channel map of 902 to 928 MHz (in kHz) in the network's template, as a template with UseChannelMap gives.</summary>
-        private static void ChannelMap(RadioNetwork rn)
-        {
-            rn._RadioTemplate.UseChannelMap = true;
-            rn._RadioTemplate.ChannelMapFreqMin = 902000;
-            rn._RadioTemplate.ChannelMapFreqMax = 928000;
-        }
-
         [Fact]
         public void TableDialogsHoldTheRadiosTableSizesAndRefuseValuesOutOfRange()
         {
             RadioNetwork serial = TaskWorkerTests.SerialNetwork(dir, "Plant");
-            RadioNetwork pico = TaskWorkerTests.PicoNetwork(dir, "Mesa");
+            RadioNetwork pico = TaskWorkerTests.PicoNetwork(dir, "Mesa", "Pico400FH.ott");
             OpenInEditor(serial, pico);
-            ChannelMap(Loaded("Mesa"));
             List<string> seen = new List<string>();
             Func<DataGridView, int, int, string, string> edit = (g, c, r, text) => EditCell(g, c, r, text) ? "ok" : "refused";
+            ArrayList menu = new ArrayList();
+            form._RadioNetworkPackExplorer._PopulateNetworkPopMenu(Loaded("Mesa"), menu);
+            Assert.Superset(new HashSet<string> { "Link Rate / Bandwidth Selection...", "Channel Frequency Tables...", "Frequency Hopping Tables..." },
+                new HashSet<string>(menu.Cast<Crownwood.Magic.Menus.MenuCommand>().Select(c => c.Text)));
 
             InDialog<frmFreqMap>(() => Menu(Loaded("Plant"), "_OnPopMenuFrequencyRestrictions"), f =>
             {
@@ -562,7 +556,7 @@ namespace RadioNetworkEditor.Tests
             {
                 DataGridView g = Ui.Get<DataGridView>(f, "dgvChannels");
                 seen.Add(g.Rows.Count.ToString());
-                seen.AddRange(new[] { edit(g, 1, 0, "901999"), edit(g, 1, 0, "928001"), edit(g, 1, 0, "928000"), edit(g, 2, 0, "16"), edit(g, 2, 0, "15") });
+                seen.AddRange(new[] { edit(g, 1, 0, "405999"), edit(g, 1, 0, "470001"), edit(g, 1, 0, "470000"), edit(g, 2, 0, "16"), edit(g, 2, 0, "15") });
             });
             InDialog<frmFreqHopTable>(() => Menu(Loaded("Mesa"), "_OnPopMenuFrequencyHoppingTables"), f =>
             {
@@ -570,16 +564,25 @@ namespace RadioNetworkEditor.Tests
                 seen.Add(g.Rows.Count.ToString());
                 seen.AddRange(new[] { edit(g, 1, 0, "9.5"), edit(g, 1, 0, ""), edit(g, 1, 0, "903000000") });
             });
+            InDialog<frmLinkBandwidth>(() => Menu(Loaded("Mesa"), "_OnPopMenuLinkRateBandwidth"), f =>
+            {
+                ComboBox rate = Ui.Get<ComboBox>(f, "cboLinkRate");
+                seen.Add(string.Join("/", rate.Items.Cast<string>()) + " " + rate.SelectedItem);
+                rate.SelectedItem = "9600 bps";
+                Click(f, "btnOk");
+            });
 
             Assert.Equal(new[]
             {
                 "16x18", "refused", "refused", "ok", "refused", "ok",
                 "64", "refused", "refused", "ok", "refused", "ok",
-                "100", "refused", "ok", "ok"
+                "100", "refused", "ok", "ok",
+                "9600 bps/19.2 Kbps 19.2 Kbps"
             }, seen);
             Assert.Equal(928, Loaded("Plant").FrequencyTables[0].FreqRanges[0].EndFreq);
-            Assert.Equal(928000u, Loaded("Mesa").ChannelTables[0].Frequency);
+            Assert.Equal(470000u, Loaded("Mesa").ChannelTables[0].Frequency);
             Assert.Equal(903000000u, Loaded("Mesa").FrequencyHoppingTable[0]);
+            Assert.Equal("9600 bps", Loaded("Mesa").CustomizedAttribute["N10_LinkRate"]);
         }
 
         // ----- the serial port (a pty made by the stand-in through socat) -----

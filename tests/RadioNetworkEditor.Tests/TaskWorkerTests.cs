@@ -85,9 +85,9 @@ namespace RadioNetworkEditor.Tests
         }
 
         /// <summary>Pico network (PMP): master Base (1), remote Well (2, TX power 24, noise -90), three hopping frequencies, saved.</summary>
-        internal static RadioNetwork PicoNetwork(string folder, string name = "Plant")
+        internal static RadioNetwork PicoNetwork(string folder, string name = "Plant", string template = "Pico900.ott")
         {
-            RadioNetwork rn = Network(folder, "Pico900.ott", name);
+            RadioNetwork rn = Network(folder, template, name);
             AddPico(rn, "Base", "1", "Master", "000F92000001");
             BasePicoRadio well = AddPico(rn, "Well", "2", "Slave(Remote)", "000F92000002");
             well.CustomizedAttribute["A19_Noise"] = "-90";
