@@ -19,6 +19,7 @@ namespace SerialPortTerminal
         readonly TextBox txtReceived = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, BackColor = Color.White };
         readonly TextBox txtSend = new TextBox { Dock = DockStyle.Fill, Enabled = false };
         readonly SerialPort port = new SerialPort();
+        readonly Timer reader = new Timer { Interval = 50 };   // mono's SerialPort raises no DataReceived: read what has arrived
         bool lastWasCR;
 
         /// <summary>False when no serial port of this machine could be opened.</summary>
@@ -61,7 +62,7 @@ namespace SerialPortTerminal
             btnOpen.Click += delegate { if (port.IsOpen) ClosePort(); else OpenPort(); };
             btnSend.Click += delegate { SendLine(); };
             btnClear.Click += delegate { txtReceived.Clear(); };
-            port.DataReceived += OnDataReceived;
+            reader.Tick += delegate { if (port.IsOpen && port.BytesToRead > 0) OnDataReceived(port, null); };
         }
 
         static Label Caption(string text) { return new Label { Text = text, AutoSize = true, Margin = new Padding(3, 7, 0, 0) }; }
@@ -107,6 +108,7 @@ namespace SerialPortTerminal
             btnOpen.Text = open ? "Close" : "Open";
             cboPort.Enabled = cboBaud.Enabled = !open;
             txtSend.Enabled = btnSend.Enabled = open;
+            reader.Enabled = open;
             if (open) txtSend.Focus();
         }
 

@@ -95,18 +95,21 @@ namespace RadioNetworkEditor.Tests
             return rn;
         }
 
-        /// <summary>Saves the network in a workspace and opens it in a new main window, as File > Open Workspace does.</summary>
-        private RadioNetwork Open(RadioNetwork rn)
+        /// <summary>Saves the network (after the one given first, if any) in a workspace and opens it in a new main window, as File > Open Workspace does.</summary>
+        private RadioNetwork Open(RadioNetwork rn, RadioNetwork first = null)
         {
             string otp = Path.Combine(dir, "Site.otp");
             RadioNetworkPack pack = new RadioNetworkPack(otp);
-            rn.Save();
-            pack.AddRadioNetwork(Path.GetFileName(rn.Url));
+            foreach (RadioNetwork n in new[] { first, rn }.Where(n => n != null))
+            {
+                n.Save();
+                pack.AddRadioNetwork(Path.GetFileName(n.Url));
+            }
             pack.Save(null);
             form = Ui.OpenMainForm();
             form._RadioNetworkPackExplorer._DalleTroPack(otp);
             Application.DoEvents();
-            return form._RadioNetworkPackExplorer._RadioNetworkPack.RadioNetworks.Cast<RadioNetwork>().First();
+            return form._RadioNetworkPackExplorer._RadioNetworkPack.RadioNetworks.Cast<RadioNetwork>().Last();
         }
 
         private IEnumerable<string> TreeTexts()
@@ -196,11 +199,13 @@ namespace RadioNetworkEditor.Tests
         [Fact]
         public void NetworkScanAddsTheIpRadiosWithTheirSubTemplateAndLinksThemFromTheAssociationList()
         {
+            RadioNetwork plant = TaskWorkerTests.SerialNetwork(dir);
             using (new StandIn(Radios().Url))
+            using (new StandIn(plant.Url))
             {
-                RadioNetwork campus = Open(EngineFileTests.NewNetwork(dir, "Campus", "IPSeries.ott"));
-                form._RadioNetworkPackExplorer._SelectObject(campus);
-                Ui.Click(form, "_MenuToolsDiscoverNetwork");
+                RadioNetwork campus = Open(EngineFileTests.NewNetwork(dir, "Campus", "IPSeries.ott"), plant);
+                // the periodic scan (Options > scan interval) of every network, Campus the second
+                typeof(MainForm).GetMethod("timerNetworkScan_Tick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
 
                 Assert.True(Ui.WaitFor(() => TreeTexts().Contains("Dock : 127.0.0.3"), 120), "the scan found no radio");
                 Assert.Contains("Tower : 127.0.0.2", TreeTexts());
@@ -219,8 +224,10 @@ namespace RadioNetworkEditor.Tests
         {
             using (new StandIn(Radios().Url))
             {
-                RadioNetwork campus = Open(Campus());
+                RadioNetwork campus = Open(Campus(), TaskWorkerTests.SerialNetwork(dir));   // Plant's radios do not answer
                 RadioDiagnosticView view = form._RadioDiagnosticView;
+                Ui.Get<Crownwood.Magic.Docking.DockingManager>(form, "_manager").Contents["Diagnostics"].BringToFront();   // shown, as a user has it
+                ListView list = Ui.Get<ListView>(view, "_listView");
                 ToolStripComboBox interval = Ui.Get<ToolStripComboBox>(view, "toolStripComboBoxPollInterval");
                 int saved = interval.SelectedIndex;
                 try
@@ -228,6 +235,13 @@ namespace RadioNetworkEditor.Tests
                     interval.SelectedIndex = 1;   // every 5 seconds
                     RadioDiagnostic history = Ui.Get<RadioDiagnostic>(view, "m_rh");
                     Func<string, HistoricalData> rssi = id => history[new NetworkRadio("Campus", id, 0)].First(h => h.AttributeName == "Diag_RSSI");
+                    // the window resized all along: it answers, and the list fills, also after Plant's polls
+                    bool froze = false;
+                    using (new System.Threading.Timer(o => { froze = true; list.BeginInvoke((MethodInvoker)list.EndUpdate); }, null, 80000, Timeout.Infinite))
+                        Assert.True(Ui.WaitFor(() => { form.Width ^= 1; return history[new NetworkRadio("Plant", "Pump", 0)][0].Data.Count > 0
+                            && list.Items.Cast<ListViewItem>().Any(i => i.Text == "Tower" && i.SubItems[Ui.Get<ColumnHeader>(view, "colRssi").Index].Text == "-61"); }, 70),
+                            "the list was not filled");
+                    Assert.False(froze, "the window froze");
                     Assert.True(Ui.WaitFor(() => rssi("Tower").Data.Any(d => d.Value == -61) && rssi("Dock").Data.Any(d => d.Value == -67), 60),
                         "no RSSI in the history");
 

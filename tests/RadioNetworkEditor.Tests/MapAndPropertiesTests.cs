@@ -682,7 +682,7 @@ namespace RadioNetworkEditor.Tests
             Ui.Get<ToolStripButton>(desk.Grid, "_apply").PerformClick();
 
             RadioTask task = desk.Tasks.Single();
-            Assert.Equal(RadioTask.TaskType.UploadGlobalRadioSettings, task.Task);
+            Assert.Equal(RadioTask.TaskType.UploadGlobalSettingsToAll, task.Task);
             Assert.Same(desk.Radio("Plant", "Gate"), task.Radio);
             Assert.Equal("150ms", desk.Net("Plant").CustomizedAttribute["N11_HopInterval"]);
             Assert.False(desk.Net("Plant").NetworkParamChanged);

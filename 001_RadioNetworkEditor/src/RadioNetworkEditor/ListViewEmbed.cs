@@ -217,7 +217,7 @@ namespace DalleTro.RadioNetworkEditor
 
             if (IsMonoUpdating)
             {
-                PositionControlsLater();
+                //placed when EndUpdate repaints the list (a re-post here would run on and on while it updates)
                 return;
             }
 

@@ -852,7 +852,7 @@ namespace DalleTro.RadioNetworkEditor
 				}
 				else if (radioTask.IsNetworkScan)
 				{
-					if (_networkScanTask == null) _networkScanTask = radioTask;
+					if (_networkScanTask == null) _networkScanTask = radioTask; else _radioTasks.Add(radioTask);
 				}
 				else if (radioTask.IsStats)
 				{

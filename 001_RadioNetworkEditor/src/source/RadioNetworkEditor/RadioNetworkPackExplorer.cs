@@ -898,7 +898,7 @@ namespace DalleTro.RadioNetworkEditor
 						{
 							if (rno is BasePicoRadio)
 							{
-								RadioTask task = new RadioTask(rno, RadioTask.TaskType.UploadGlobalRadioSettings);
+								RadioTask task = new RadioTask(rno, RadioTask.TaskType.UploadGlobalSettingsToAll);
 								_MainForm.AddRadioTask(task);
 								break;
 							}
@@ -917,7 +917,7 @@ namespace DalleTro.RadioNetworkEditor
 						}
 						if (null != br)
 						{
-							RadioTask task = new RadioTask(br, RadioTask.TaskType.UploadGlobalRadioSettings);
+							RadioTask task = new RadioTask(br, RadioTask.TaskType.UploadGlobalSettingsToAll);
 							_MainForm.AddRadioTask(task);
 						}
 					}

@@ -1959,7 +1959,7 @@ namespace DalleTro.RadioNetworkEngine
 
                 while (true)
                 {
-                    string chrs = comport.ReadExisting();
+                    string chrs = comport.BytesToRead > 0 ? comport.ReadExisting() : "";
                     if (chrs.Length > 0)
                     {
                         n = 0;
