@@ -593,7 +593,7 @@ namespace RadioNetworkEditor.Tests
             radios.SerialMethod = CommunicationMethod.DIAGNOSTIC_PORT;
             radios.SerialPort = port;
             radios.Save();
-            string log = Path.Combine(dir, "SerialLogger.log");
+            string log = Path.Combine(dir, "SerialLogger.log"), received = null;
             using (StandIn standIn = new StandIn(radios.Url, "--pty", port))
             {
                 Assert.Contains(standIn.Lines, l => l.StartsWith("serial " + port + " (socat"));
@@ -611,8 +611,24 @@ namespace RadioNetworkEditor.Tests
                 Assert.True(Ui.WaitFor(() => File.Exists(log), 30), "nothing was logged");
                 form._diagLogger.Active = false;
                 Ui.WaitFor(() => !form.BackgroundTaskRunning(), 30);
+
+                // Tools > Terminal on the same port: the radio's answer to "AT"
+                InDialog<SerialPortTerminal.frmTerminal>(() => Ui.Click(form, "_MenuToolsTerminal"), f =>
+                {
+                    Ui.Get<ComboBox>(f, "cboPort").SelectedItem = port;
+                    Click(f, "btnOpen");
+                    foreach (string[] line in new[] { new[] { "None", "+++" }, new[] { "CR", "AT" } })   // "+++" alone: AT command mode
+                    {
+                        Ui.Get<ComboBox>(f, "cboEnding").SelectedItem = line[0];
+                        Ui.Get<TextBox>(f, "txtSend").Text = line[1];
+                        Click(f, "btnClear");
+                        Click(f, "btnSend");
+                        Ui.WaitFor(() => (received = Ui.Get<TextBox>(f, "txtReceived").Text).EndsWith("OK" + Environment.NewLine), 10);
+                    }
+                });
             }
             Assert.Contains(", Radios, Pump, A18_RSSI=-70, A19_ChildRSSI=", File.ReadAllLines(log)[0]);
+            Assert.Equal("AT" + Environment.NewLine + "OK" + Environment.NewLine, received);
         }
     }
 }

@@ -168,7 +168,8 @@ namespace RadioNetworkEditor.Tests
         public void ReadRadioSettingsBringsTheRadiosValues()
         {
             RadioNetwork rn = SerialNetwork(dir);
-            using (Start(rn))
+            string port = "/dev/ttyUSB" + FreePort();
+            using (Start(rn, "--pty", port, "--local", "Pump"))
             {
                 BaseRadio pump = (BaseRadio)rn.GetRadioNetworkObject("Pump");
                 pump.CustomizedAttribute["A05_TxPower"] = "30";
@@ -176,6 +177,13 @@ namespace RadioNetworkEditor.Tests
                 RadioTask task = Run(Task(rn, "Pump", RadioTask.TaskType.ReadRadioSettings), w => w.ReadRadioSettings_DoWork);
 
                 Processed(task);
+                Assert.Equal("25", pump.CustomizedAttribute["A05_TxPower"]);
+
+                // in AT command mode, the radio on the serial port (the stand-in's pty)
+                rn.SerialMethod = CommunicationMethod.AT_COMMAND;
+                rn.SerialPort = port;
+                pump.CustomizedAttribute["A05_TxPower"] = "30";
+                Processed(Run(Task(rn, "Pump", RadioTask.TaskType.ReadRadioSettings), w => w.ReadRadioSettings_DoWork));
                 Assert.Equal("25", pump.CustomizedAttribute["A05_TxPower"]);
             }
         }

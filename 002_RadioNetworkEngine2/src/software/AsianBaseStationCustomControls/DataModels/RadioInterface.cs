@@ -2089,7 +2089,7 @@ namespace DalleTro.RadioNetworkEngine
             #endregion
 
 
-            if (eop)
+            if (eop && !this.IsTextMode)
             {
                 Console.Write("<<");
                 for (int i = 0; i < readBuffer.Length; i++)
