@@ -236,6 +236,7 @@ namespace RadioNetworkEditor.Tests
                     RadioDiagnostic history = Ui.Get<RadioDiagnostic>(view, "m_rh");
                     Func<string, HistoricalData> rssi = id => history[new NetworkRadio("Campus", id, 0)].First(h => h.AttributeName == "Diag_RSSI");
                     // the window resized all along: it answers, and the list fills, also after Plant's polls
+                    // (a window frozen in the list's updating state is let go after 80 s, to fail rather than hang)
                     bool froze = false;
                     using (new System.Threading.Timer(o => { froze = true; list.BeginInvoke((MethodInvoker)list.EndUpdate); }, null, 80000, Timeout.Infinite))
                         Assert.True(Ui.WaitFor(() => { form.Width ^= 1; return history[new NetworkRadio("Plant", "Pump", 0)][0].Data.Count > 0
