@@ -459,12 +459,53 @@ namespace DalleTro.RadioNetworkEngine
         public bool WriteAttribute(string ipAddress, string key, string value)
         {
             bool r = false;
+            if (radio != null && radio.SubTemplate != null)
+            {
+                //Get radio attributes, then the dynamic radios attributes
+                ArrayList attributes = new ArrayList(radio.SubTemplate.RadioAttributes);
+                foreach (DynamicRadio dynamicRadio in radio.DynamicRadios)
+                    attributes.AddRange(dynamicRadio.SubTemplate.RadioAttributes);
+                foreach (RadioAttribute radio_attribute in attributes)
+                {
+                    if (radio_attribute.AttributeName != key)
+                        continue;
+                    string snmp = string.IsNullOrEmpty(radio_attribute.setSNMP) ? radio_attribute.getSNMP : radio_attribute.setSNMP;
+                    try
+                    {
+                        ISnmpData data = new OctetString(value);
+                        foreach (RadioAttributeOption ro in radio_attribute.OptionList)
+                        {
+                            if (ro.Display == value)
+                                data = new Integer32(int.Parse(ro.Value));
+                        }
+                        if (radio_attribute.OptionList.Count == 0 && radio_attribute.AttributeType != RadioAttribute.AttributeTypeEnum.A_STRING)
+                            data = new Integer32(int.Parse(value));
+                        manager.Timeout = timeout;
+                        Variable var = new Variable(new ObjectIdentifier(ObjectIdentifier.Convert(snmp)), data);
+                        Variable resp = manager.SetSingle(ipAddress, writeCommunity, var);
+                        r = true;
+                    }
+                    catch
+                    {
+                        r = false;
+                    }
+                    break;
+                }
+            }
             return r;
         }
 
         public bool WriteAttributeList(string ipAddress, SortedList list)
         {
-            bool r = false;
+            bool r = true;
+            foreach (DictionaryEntry entry in list)
+            {
+                if (!WriteAttribute(ipAddress, (string)entry.Key, (string)entry.Value))
+                {
+                    r = false;
+                    break;
+                }
+            }
             return r;
         }
 

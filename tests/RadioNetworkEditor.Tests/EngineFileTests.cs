@@ -96,7 +96,7 @@ namespace RadioNetworkEditor.Tests
             RadioTemplate sub = RadioTemplate.LoadRadioTemplate("IPRadio.ott.sub");
             sub.LoadAttributes(-1);
 
-            RadioAttribute name = sub.RadioAttributes.Cast<RadioAttribute>().First(a => a.AttributeName == "Radio_NetWork_Name");
+            RadioAttribute name = sub.RadioAttributes.Cast<RadioAttribute>().First(a => a.AttributeName == "Software_Version");
             Assert.StartsWith("1.3.6.1.4.1.", name.getSNMP.TrimStart('.'));
         }
     }

@@ -263,6 +263,31 @@ namespace RadioNetworkEditor.Tests
         }
 
         [Fact]
+        public void ReadAndWriteAttributeInThePropertiesPaneReachTheRadio()
+        {
+            using (new StandIn(Radios().Url))
+            {
+                RadioNetwork campus = Open(Campus());
+                BaseIpRadio tower = (BaseIpRadio)campus.GetRadioNetworkObject("Tower");
+                mbrPropertyGrid.PropertyGrid grid = form._Property._PropertyGrid;
+                form._RadioNetworkPackExplorer._SelectObject(tower);
+                Application.DoEvents();
+                grid.SelectedItem = grid["Radio_NetWork_Name"];
+
+                Ui.Get<ToolStripMenuItem>(form._Property, "readAttributeToolStripMenuItem").PerformClick();
+                Assert.True(Ui.WaitFor(() => grid["Radio_NetWork_Name"].ValueString == "North", 30), "the value was not read");
+
+                Desk.Type(grid, "Radio_NetWork_Name", "Harbour");
+                Ui.Get<ToolStripMenuItem>(form._Property, "writeAttributeToolStripMenuItem").PerformClick();
+
+                Assert.True(Desk.Ran(Ui.Get<List<RadioTask>>(form, "_radioTasks").Last()));
+                string name = string.Empty;
+                Assert.True(new SnmpInterface(tower, "public", "private", 2000).ReadAttribute(ref name, tower.IpAddress, "Radio_NetWork_Name"));
+                Assert.Equal("Harbour", name);
+            }
+        }
+
+        [Fact]
         public void ReadDeviceNameRenamesTheRadioAfterTheDevice()
         {
             using (new StandIn(Radios().Url))

@@ -338,12 +338,17 @@ namespace RadioNetworkEditor.Tests
         /// <summary>Types the text into the property grid row of that key and commits it as Enter does.</summary>
         public void Type(string key, string text)
         {
-            object item = Grid[key];
-            IDictionary rows = Ui.Get<IDictionary>(Grid, "_rows");
+            Type(Grid, key, text);
+        }
+
+        public static void Type(mbrPropertyGrid.PropertyGrid grid, string key, string text)
+        {
+            object item = grid[key];
+            IDictionary rows = Ui.Get<IDictionary>(grid, "_rows");
             object row = rows[item];
             Control editor = (Control)row.GetType().GetField("Editor").GetValue(row);
             editor.Text = text;
-            typeof(mbrPropertyGrid.PropertyGrid).GetMethod("Commit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid, new object[] { row, text, false });
+            typeof(mbrPropertyGrid.PropertyGrid).GetMethod("Commit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { row, text, false });
             Application.DoEvents();
         }
     }

@@ -796,6 +796,12 @@ namespace DalleTro.RadioNetworkEditor
                     else if (pioRadio.RadioNetwork.CustomizedAttribute.Contains(ValueKey))
                         pioRadio.RadioNetwork.CustomizedAttribute[ValueKey] = value;
                 }
+                else if (SelectedObject is BaseIpRadio)
+                {
+                    CustomizedAttribute ipAttribute = (SelectedObject as BaseIpRadio).CustomizedAttributes.Find(a => a.AttributeName == ValueKey);
+                    if (ipAttribute != null)
+                        ipAttribute.Value = value;
+                }
             }
         }
         private void _IntPropertyValue_Changed(object sender, int value)

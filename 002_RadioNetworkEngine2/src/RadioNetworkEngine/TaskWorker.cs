@@ -229,7 +229,7 @@ namespace DalleTro.RadioNetworkEngine
                 case Kind.Pico:
                     return WithPico(task, v6 => WritePico(task, v6, PicoUA(task), AttributesOf(task.Radio)));
                 case Kind.Ip:
-                    return WithSnmp(task, (snmp, radio) => snmp.WriteDescription(radio.ID) && snmp.CommitWrite());
+                    return WithSnmp(task, (snmp, radio) => snmp.WriteDescription(radio.ID) && snmp.WriteAttributeList(radio.IpAddress, Settings(radio)) && snmp.CommitWrite());
                 default:
                     return Access(task, (BaseRadio)task.Radio, null, rat => rat.ProgramRemoteRadio());
             }
@@ -354,7 +354,7 @@ namespace DalleTro.RadioNetworkEngine
             RadioAttribute attribute = TaskAttribute(task);
             List<string> names = new List<string>();
             names.Add(attribute.AttributeName);
-            SortedList store = attribute.IsNetworkLevel ? task.RadioNetwork.CustomizedAttribute : AttributesOf(task.Radio);
+            SortedList store = attribute.IsNetworkLevel ? task.RadioNetwork.CustomizedAttribute : KindOf(task) == Kind.Ip ? null : AttributesOf(task.Radio);
             switch (KindOf(task))
             {
                 case Kind.Pico:
@@ -371,7 +371,7 @@ namespace DalleTro.RadioNetworkEngine
         {
             RadioAttribute attribute = TaskAttribute(task);
             string name = attribute.AttributeName;
-            SortedList store = attribute.IsNetworkLevel ? task.RadioNetwork.CustomizedAttribute : AttributesOf(task.Radio);
+            SortedList store = attribute.IsNetworkLevel ? task.RadioNetwork.CustomizedAttribute : KindOf(task) == Kind.Ip ? null : AttributesOf(task.Radio);
             switch (KindOf(task))
             {
                 case Kind.Pico:
@@ -707,6 +707,18 @@ namespace DalleTro.RadioNetworkEngine
                 return AttributesOf(radio)[name] as string;
             CustomizedAttribute attribute = ip.CustomizedAttributes.Find(a => a.AttributeName == name);
             return attribute == null ? null : attribute.Value;
+        }
+
+        /// <summary>The values of an IP radio's attributes that its sub-template (or a slot radio's) lets be written.</summary>
+        private static SortedList Settings(BaseIpRadio radio)
+        {
+            SortedList settings = new SortedList();
+            foreach (RadioAttribute attribute in radio.DynamicRadios.SelectMany(d => d.SubTemplate.RadioAttributes.Cast<RadioAttribute>()).Concat(radio.SubTemplate.RadioAttributes.Cast<RadioAttribute>()))
+            {
+                if (!attribute.ReadOnly && GetValue(radio, attribute.AttributeName) != null)
+                    settings[attribute.AttributeName] = GetValue(radio, attribute.AttributeName);
+            }
+            return settings;
         }
 
         private static byte[] PicoUA(RadioTask task)
