@@ -30,7 +30,7 @@ namespace RadioStandIn
                         if (r.Kind == Kind.Ip)
                         {   // the IP radios' diagnostics hold dBm and degrees as text
                             rssi = -Network.Num(Network.ValueLike(r, "RSSI").Split(',')[0].Split('.')[0]);
-                            temp = Network.Num(Network.ValueLike(r, "Temperature").Split('.')[0]) + 55;
+                            temp = Network.Num(Network.ValueLike(r, "Temp").Split('.')[0]) + 55;
                         }
                         else
                         {

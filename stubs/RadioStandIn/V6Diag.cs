@@ -17,7 +17,8 @@ namespace RadioStandIn
         public uint[] Hops;
         public byte[][] NoiseTables = new byte[8][];    // noise 0..5 (action 0/1), RSSI 6..7 (action 2/3) per hop channel
         public byte UpgradeStatus;                      // RadioInterfaceV6.UpgradeStatus bits
-        public bool UpgradeData;
+        public byte[] UpgradeImage;                     // the image downloaded since the preload (blank FF where nothing came)
+        public int UpgradeEnd;                          // the end of its last segment
     }
 
     class V6Session
@@ -261,7 +262,10 @@ namespace RadioStandIn
             return null;
         }
 
-        /// <summary>Firmware upgrade: preload, status, download (segment LE), CRC check, arm (magic 17 71), flash.</summary>
+        /// <summary>
+        /// Firmware upgrade: preload, status, download (segment LE), CRC check, arm (magic 17 71), flash. The CRC check passes when
+        /// the image ends with the CRC-16 of what comes before it (big-endian, LegacySession.Crc16): its CRC-16 as a whole is then 0.
+        /// </summary>
         static byte[] Upgrade(Radio r, byte[] p)
         {
             if (p.Length < 2) return null;
@@ -269,16 +273,26 @@ namespace RadioStandIn
             byte[] ack = { Special, 1, 0, action };
             switch (action)
             {
-                case 0: r.UpgradeStatus = 0x08; r.UpgradeData = false; return ack;                          // flashPreloadDone
+                case 0: r.UpgradeStatus = 0x08; r.UpgradeImage = null; return ack;                         // flashPreloadDone
                 case 1: return ack.Concat(new[] { r.UpgradeStatus }).ToArray();
-                case 2: r.UpgradeData = true; r.UpgradeStatus &= unchecked((byte)~0x07); return ack;            // new data: a CRC check is due again
-                case 3: r.UpgradeStatus = (byte)(r.UpgradeStatus & ~0x07 | 0x01 | (r.UpgradeData ? 0 : 0x04)); return ack;   // done; result bit = failure
+                case 2:                                                                                          // new data: a CRC check is due again
+                    int at = p.Length < 4 + 128 ? -1 : BitConverter.ToUInt16(p, 2) * 128;
+                    if (at < 0 || at + 128 > 0x80000) return null;
+                    if (r.UpgradeImage == null) { r.UpgradeImage = Enumerable.Repeat((byte)0xFF, 0x80000).ToArray(); r.UpgradeEnd = 0; }  // the first since the preload (a local upgrade has none)
+                    Array.Copy(p, 4, r.UpgradeImage, at, 128);
+                    r.UpgradeEnd = Math.Max(r.UpgradeEnd, at + 128);
+                    r.UpgradeStatus &= unchecked((byte)~0x07); return ack;
+                case 3:                                                                                          // done; result bit = failure
+                    bool good = r.UpgradeImage != null && LegacySession.Crc16(r.UpgradeImage.Take(r.UpgradeEnd)) == 0;
+                    r.UpgradeStatus = (byte)(r.UpgradeStatus & ~0x07 | 0x01 | (good ? 0 : 0x04));
+                    Console.WriteLine("v6 {0}: firmware image of {1} bytes, CRC check {2}", r.Id, r.UpgradeEnd, good ? "passed" : "failed");
+                    return ack;
                 case 4:
                     if (p.Length < 4 || p[2] != 0x17 || p[3] != 0x71) return new byte[] { Special, 1, 1, action };
                     r.UpgradeStatus |= 0x20; return ack;                                                       // upgradeScheduled
                 case 5:
                     if ((r.UpgradeStatus & 0x20) == 0) return new byte[] { Special, 1, 1, action };
-                    r.UpgradeStatus = 0; r.UpgradeData = false; r.Boot = DateTime.UtcNow;
+                    r.UpgradeStatus = 0; r.UpgradeImage = null; r.Boot = DateTime.UtcNow;
                     Console.WriteLine("v6 {0}: firmware flashed, restarted", r.Id);
                     return ack;
             }

@@ -389,7 +389,7 @@ namespace RadioNetworkEditor.Tests
         }
 
         [Fact]
-        public void ConfigMeListenerSelectsTheRadioAsksForItsWebPageAndTakesItsStatus()
+        public void ConfigMeListenerSelectsTheRadioAsksForItsWebPageTakesItsStatusAndAddsAnAnnouncedRadio()
         {
             RadioNetwork campus = Open(Campus());
             BaseIpRadio tower = (BaseIpRadio)campus.GetRadioNetworkObject("Tower");
@@ -401,8 +401,11 @@ namespace RadioNetworkEditor.Tests
             string error = null;
             WhenErrorShown(text => error = text);
 
-            using (new StandIn(Radios().Url, "--configme", "0x91", tower.MacAddress, "--configme", "0x83", tower.MacAddress))
+            using (new StandIn(Radios(lanDevice: true).Url, "--configme", "0x91", tower.MacAddress, "--configme", "0x83", tower.MacAddress,
+                "--configme", "0x01", "00:0F:92:00:00:04"))
             {
+                Assert.True(Ui.WaitFor(() => campus.RadioNetworkObjects.OfType<BaseIpRadio>().Any(r => r.MacAddress == "00:0F:92:00:00:04"), 30), "Cell was not added");
+                Assert.Equal(5000u, campus.RadioNetworkObjects.OfType<BaseIpRadio>().Single(r => r.MacAddress == "00:0F:92:00:00:04").SubTemplate.Id);
                 Assert.True(Ui.WaitFor(() => error != null, 30), "the web page was not asked for");
                 Assert.Contains("at DalleTro.RadioNetworkEditor.MainForm.LaunchWebUi", error);
                 Assert.Same(tower, form._RadioNetworkPackExplorer._SelectedObject);

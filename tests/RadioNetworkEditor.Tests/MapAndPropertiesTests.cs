@@ -404,7 +404,7 @@ namespace RadioNetworkEditor.Tests
             Ui.WhenShown<frmNewRadio>(f =>
             {
                 Ui.Get<TextBox>(f, "txtRadioName").Text = "Pole";
-                Ui.Get<ComboBox>(f, "cboRadioType").SelectedIndex = 0;
+                Ui.Get<ComboBox>(f, "cboRadioType").SelectedItem = "IPRadio";
                 Ui.Get<TextBox>(f, "txtIpAddress").Text = "127.0.0.23";
                 Ui.Get<TextBox>(f, "txtMacAddress").Text = "000f92000023";
                 Ui.Get<Button>(f, "btnOk").PerformClick();
