@@ -278,6 +278,31 @@ namespace RadioNetworkEditor.Tests
         }
 
         [Fact]
+        public void ReadAndWriteAttributeInThePropertiesPaneReachTheRadio()
+        {
+            using (new StandIn(Radios().Url))
+            {
+                RadioNetwork campus = Open(Campus());
+                BaseIpRadio tower = (BaseIpRadio)campus.GetRadioNetworkObject("Tower");
+                mbrPropertyGrid.PropertyGrid grid = form._Property._PropertyGrid;
+                form._RadioNetworkPackExplorer._SelectObject(tower);
+                Application.DoEvents();
+                grid.SelectedItem = grid["Radio_NetWork_Name"];
+
+                Ui.Get<ToolStripMenuItem>(form._Property, "readAttributeToolStripMenuItem").PerformClick();
+                Assert.True(Ui.WaitFor(() => grid["Radio_NetWork_Name"].ValueString == "North", 30), "the value was not read");
+
+                Desk.Type(grid, "Radio_NetWork_Name", "Harbour");
+                Ui.Get<ToolStripMenuItem>(form._Property, "writeAttributeToolStripMenuItem").PerformClick();
+
+                Assert.True(Desk.Ran(Ui.Get<List<RadioTask>>(form, "_radioTasks").Last()));
+                string name = string.Empty;
+                Assert.True(new SnmpInterface(tower, "public", "private", 2000).ReadAttribute(ref name, tower.IpAddress, "Radio_NetWork_Name"));
+                Assert.Equal("Harbour", name);
+            }
+        }
+
+        [Fact]
         public void ReadDeviceNameRenamesTheRadioAfterTheDevice()
         {
             using (new StandIn(Radios().Url))
@@ -379,7 +404,7 @@ namespace RadioNetworkEditor.Tests
         }
 
         [Fact]
-        public void ConfigMeListenerSelectsTheRadioAsksForItsWebPageAndTakesItsStatus()
+        public void ConfigMeListenerSelectsTheRadioAsksForItsWebPageTakesItsStatusAndAddsAnAnnouncedRadio()
         {
             RadioNetwork campus = Open(Campus());
             BaseIpRadio tower = (BaseIpRadio)campus.GetRadioNetworkObject("Tower");
@@ -391,8 +416,11 @@ namespace RadioNetworkEditor.Tests
             string error = null;
             WhenErrorShown(text => error = text);
 
-            using (new StandIn(Radios().Url, "--configme", "0x91", tower.MacAddress, "--configme", "0x83", tower.MacAddress))
+            using (new StandIn(Radios(lanDevice: true).Url, "--configme", "0x91", tower.MacAddress, "--configme", "0x83", tower.MacAddress,
+                "--configme", "0x01", "00:0F:92:00:00:04"))
             {
+                Assert.True(Ui.WaitFor(() => campus.RadioNetworkObjects.OfType<BaseIpRadio>().Any(r => r.MacAddress == "00:0F:92:00:00:04"), 30), "Cell was not added");
+                Assert.Equal(5000u, campus.RadioNetworkObjects.OfType<BaseIpRadio>().Single(r => r.MacAddress == "00:0F:92:00:00:04").SubTemplate.Id);
                 Assert.True(Ui.WaitFor(() => error != null, 30), "the web page was not asked for");
                 Assert.Contains("at DalleTro.RadioNetworkEditor.MainForm.LaunchWebUi", error);
                 Assert.Same(tower, form._RadioNetworkPackExplorer._SelectedObject);
