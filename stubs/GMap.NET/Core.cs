@@ -11,7 +11,7 @@ namespace GMap.NET
     public delegate void MapDrag();
     public delegate void MapTypeChanged(GMapProvider type);
 
-    public enum AccessMode { ServerOnly, ServerAndCache, CacheOnly }
+    public enum AccessMode { ServerAndCache }
 
     /// <summary>Latitude/longitude in degrees. default(PointLatLng) is Empty.</summary>
     public struct PointLatLng
@@ -54,8 +54,6 @@ namespace GMap.NET
         public double Left { get { return lng; } }
         public double Bottom { get { return lat - heightLat; } }
         public double Right { get { return lng + widthLng; } }
-        public double WidthLng { get { return widthLng; } }
-        public double HeightLat { get { return heightLat; } }
         public bool IsEmpty { get { return !set; } }
 
         public bool Contains(PointLatLng p)

@@ -15,12 +15,10 @@ namespace MHSTerminal
         /// <summary>When true, the caller skips SaveEnvironment.</summary>
         public static bool _closeWithoutSave;
         public static readonly GlobalCommandTarget GlobalCommandTarget = new GlobalCommandTarget();
-        public static string[] Arguments { get; private set; }
 
         /// <summary>Creates the global mutex and returns; it starts no message loop.</summary>
         public static void Run(string[] args)
         {
-            Arguments = args ?? new string[0];
             if (_globalMutex != IntPtr.Zero) return;
             bool createdNew;
             var mutex = new Mutex(false, "MHSTerminalGlobalMutex", out createdNew);

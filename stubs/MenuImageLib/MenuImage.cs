@@ -14,7 +14,6 @@ namespace Chris.Beckett.MenuImageLib
         const int ImageColumn = 22, Gap = 6, SeparatorHeight = 7;
         readonly Dictionary<MenuItem, string> images = new Dictionary<MenuItem, string>();
 
-        public MenuImage() { }
         public MenuImage(IContainer container) { if (container != null) container.Add(this); }
 
         public ImageList ImageList { get; set; }

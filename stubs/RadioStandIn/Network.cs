@@ -30,13 +30,12 @@ namespace RadioStandIn
     {
         public string Name = "", Model = "", Description = "", MibFile = "", DescriptionOid = "", CommitOid = "", ResetOid = "";
         public string AssociationInfo = "", DynamicRadioName = "";
-        public bool UseUAV6, UseSnmp;
+        public bool UseUAV6;
         public uint Id = uint.MaxValue;
         public int DiscoveryPort = 30000, FactoryCommand = -1;
         public List<Attr> Attrs = new List<Attr>();
         public Mib Mib;
 
-        public Attr Find(string name) { return Attrs.FirstOrDefault(a => a.Name == name); }
         public Attr Like(string part) { return Attrs.FirstOrDefault(a => a.Name.Contains(part)); }
 
         public static Template Load(string path)
@@ -50,7 +49,6 @@ namespace RadioStandIn
             t.Model = root.GetAttribute("RadioTemplateModelName");
             t.Description = root.GetAttribute("RadioTemplateDescription");
             t.UseUAV6 = root.GetAttribute("UseUAV6") == "true";
-            t.UseSnmp = root.GetAttribute("UseSnmp") == "true";
             t.MibFile = root.GetAttribute("MibFile");
             t.DescriptionOid = root.GetAttribute("DescriptionOid").TrimStart('.');
             t.CommitOid = root.GetAttribute("CommitWriteOid").TrimStart('.');
@@ -95,7 +93,7 @@ namespace RadioStandIn
         }
     }
 
-    class DynRadio { public int Slot; public string Type, Mac, SubTemplateFile; public Template T; }
+    class DynRadio { public int Slot; public string Mac, SubTemplateFile; public Template T; }
 
     /// <summary>One radio of the network file; the protocol files add their own state (partial class).</summary>
     partial class Radio
@@ -117,7 +115,7 @@ namespace RadioStandIn
     {
         public static readonly object Sync = new object();  // every read or write of radio state holds it
 
-        public string File, Dir, Method = "", SerialPort = "", IpAddress = "";
+        public string File, Dir, Method = "", IpAddress = "";
         public int IpPort;
         public Template T;
         public List<string> TemplateDirs = new List<string>();
@@ -146,7 +144,6 @@ namespace RadioStandIn
             XmlElement root = doc["RadioNetwork"];
             n.T = Template.Load(n.FindTemplate(root["RadioTemplateFile"].GetAttribute("File")));
             n.Method = Value(root, "SerialMethod");
-            n.SerialPort = Value(root, "SerialPort");
             n.IpAddress = Value(root, "SerialIpAddress");
             int.TryParse(Value(root, "SerialIpPort"), out n.IpPort);
             foreach (XmlElement a in Children(root["RadioNetworkAttributes"], "Attribute"))
@@ -229,7 +226,7 @@ namespace RadioStandIn
             r.T = Template.Load(FindTemplate(Prop(props, "SubTemplateFile")));
             foreach (XmlElement d in Children(e, "DynRadio"))
             {
-                DynRadio dr = new DynRadio { Slot = int.Parse(d.GetAttribute("SlotId")), Type = d.GetAttribute("RadioType"), Mac = d.GetAttribute("MacAddress"), SubTemplateFile = d.GetAttribute("SubTemplateFile") };
+                DynRadio dr = new DynRadio { Slot = int.Parse(d.GetAttribute("SlotId")), Mac = d.GetAttribute("MacAddress"), SubTemplateFile = d.GetAttribute("SubTemplateFile") };
                 dr.T = Template.Load(FindTemplate(dr.SubTemplateFile));
                 r.Dyn.Add(dr);
             }

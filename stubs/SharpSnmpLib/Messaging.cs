@@ -16,11 +16,7 @@ namespace Lextm.SharpSnmpLib.Messaging
     {
         public TimeoutException(string message, IPEndPoint agent, int timeout) : base(message)
         {
-            Agent = agent;
-            Timeout = timeout;
         }
-        public IPEndPoint Agent { get; }
-        public int Timeout { get; }
     }
 
     /// <summary>error-status values of a response PDU.</summary>
@@ -38,13 +34,7 @@ namespace Lextm.SharpSnmpLib.Messaging
         public ErrorException(ErrorCode status, int index, IPEndPoint agent)
             : base(string.Format("agent {0} answered with error {1} (index {2})", agent, status, index))
         {
-            ErrorStatus = status;
-            ErrorIndex = index;
-            Agent = agent;
         }
-        public ErrorCode ErrorStatus { get; }
-        public int ErrorIndex { get; }
-        public IPEndPoint Agent { get; }
     }
 
     public class Manager

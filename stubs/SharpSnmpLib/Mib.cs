@@ -17,8 +17,6 @@ namespace Lextm.SharpSnmpLib.Mib
         string Name { get; }
         /// <summary>Name of the node this one hangs from, as written in the module.</summary>
         string Parent { get; }
-        uint Value { get; }
-        string ModuleName { get; }
     }
 
     public interface IModule
@@ -33,7 +31,6 @@ namespace Lextm.SharpSnmpLib.Mib
     {
         string Name { get; }
         string ModuleName { get; }
-        uint Value { get; }
         uint[] GetNumericalForm();
     }
 
@@ -45,7 +42,6 @@ namespace Lextm.SharpSnmpLib.Mib
             Name = name;
             ModuleName = moduleName;
             Parent = oid.Parent;
-            Value = oid.Value;
             AccessType = AccessType.NotAccessible;
             Description = string.Empty;
             DataType = SnmpType.Unknown;
@@ -54,7 +50,6 @@ namespace Lextm.SharpSnmpLib.Mib
 
         public string Name { get; }
         public string Parent { get; }
-        public uint Value { get; }
         public string ModuleName { get; }
         public AccessType AccessType { get; internal set; }
         /// <summary>Base SNMP type of the SYNTAX clause (INTEGER and enumerations give Integer32).</summary>
@@ -236,7 +231,6 @@ namespace Lextm.SharpSnmpLib.Mib
         }
         public string Name { get; }
         public string ModuleName { get; }
-        public uint Value { get { return _numerical.Length == 0 ? 0 : _numerical[_numerical.Length - 1]; } }
         public uint[] GetNumericalForm() { return (uint[])_numerical.Clone(); }
         public override string ToString() { return ModuleName + "::" + Name + " " + string.Join(".", _numerical); }
     }
@@ -247,7 +241,6 @@ namespace Lextm.SharpSnmpLib.Mib
         public string Root;            // name the value starts from, null when it starts with a number
         public uint[] Arcs;            // the numbers after the root
         public string Parent;          // nearest named component before the last one
-        public uint Value { get { return Arcs.Length == 0 ? 0 : Arcs[Arcs.Length - 1]; } }
     }
 
     /// <summary>A node that is not an OBJECT-TYPE (OBJECT IDENTIFIER, MODULE-IDENTITY, OBJECT-GROUP, ...).</summary>
@@ -258,11 +251,9 @@ namespace Lextm.SharpSnmpLib.Mib
             Name = name;
             ModuleName = moduleName;
             Parent = oid.Parent;
-            Value = oid.Value;
         }
         public string Name { get; }
         public string Parent { get; }
-        public uint Value { get; }
         public string ModuleName { get; }
         public override string ToString() { return ModuleName + "::" + Name; }
     }

@@ -10,7 +10,7 @@ using System.Text;
 namespace Lextm.SharpSnmpLib
 {
     /// <summary>SNMP versions (the numbers are the ones carried in the message).</summary>
-    public enum VersionCode { V1 = 0, V2 = 1, V3 = 3 }
+    public enum VersionCode { V1 = 0, V2 = 1 }
 
     /// <summary>Access level of a MIB object (ACCESS / MAX-ACCESS clause).</summary>
     public enum AccessType { NotAccessible, AccessibleForNotify, ReadOnly, ReadWrite, ReadCreate, WriteOnly }
@@ -28,13 +28,11 @@ namespace Lextm.SharpSnmpLib
     public class SnmpException : Exception
     {
         public SnmpException(string message) : base(message) { }
-        public SnmpException(string message, Exception inner) : base(message, inner) { }
     }
 
     /// <summary>A value that can travel in a variable binding.</summary>
     public interface ISnmpData
     {
-        SnmpType TypeCode { get; }
         /// <summary>The complete BER encoding (tag, length, contents).</summary>
         byte[] ToBytes();
     }
@@ -85,7 +83,6 @@ namespace Lextm.SharpSnmpLib
         }
 
         public uint[] ToNumerical() { return (uint[])_arcs.Clone(); }
-        public SnmpType TypeCode { get { return SnmpType.ObjectIdentifier; } }
         public override string ToString() { return string.Join(".", _arcs.Select(a => a.ToString(CultureInfo.InvariantCulture))); }
 
         public byte[] ToBytes()
@@ -140,7 +137,6 @@ namespace Lextm.SharpSnmpLib
         public OctetString(string content) : this(content, Encoding.UTF8) { }
         public OctetString(string content, Encoding encoding) { _raw = encoding.GetBytes(content ?? string.Empty); }
         public OctetString(byte[] raw) { _raw = (byte[])(raw ?? new byte[0]).Clone(); }
-        public byte[] GetRaw() { return (byte[])_raw.Clone(); }
         public SnmpType TypeCode { get { return SnmpType.OctetString; } }
         public byte[] ToBytes() { return Ber.Tlv((byte)TypeCode, _raw); }
         public string ToString(Encoding encoding) { return encoding.GetString(_raw); }
@@ -159,7 +155,6 @@ namespace Lextm.SharpSnmpLib
     {
         private readonly uint _value;
         public TimeTicks(uint value) { _value = value; }
-        public uint ToUInt32() { return _value; }
         public TimeSpan ToTimeSpan() { return TimeSpan.FromTicks(_value * 100000L); }
         public SnmpType TypeCode { get { return SnmpType.TimeTicks; } }
         public byte[] ToBytes() { return Ber.Tlv((byte)TypeCode, Ber.EncodeUnsigned(_value)); }
@@ -170,7 +165,6 @@ namespace Lextm.SharpSnmpLib
     {
         private readonly uint _value;
         public Counter32(uint value) { _value = value; }
-        public uint ToUInt32() { return _value; }
         public SnmpType TypeCode { get { return SnmpType.Counter32; } }
         public byte[] ToBytes() { return Ber.Tlv((byte)TypeCode, Ber.EncodeUnsigned(_value)); }
         public override string ToString() { return _value.ToString(CultureInfo.InvariantCulture); }
@@ -180,7 +174,6 @@ namespace Lextm.SharpSnmpLib
     {
         private readonly uint _value;
         public Gauge32(uint value) { _value = value; }
-        public uint ToUInt32() { return _value; }
         public SnmpType TypeCode { get { return SnmpType.Gauge32; } }
         public byte[] ToBytes() { return Ber.Tlv((byte)TypeCode, Ber.EncodeUnsigned(_value)); }
         public override string ToString() { return _value.ToString(CultureInfo.InvariantCulture); }
@@ -190,7 +183,6 @@ namespace Lextm.SharpSnmpLib
     {
         private readonly ulong _value;
         public Counter64(ulong value) { _value = value; }
-        public ulong ToUInt64() { return _value; }
         public SnmpType TypeCode { get { return SnmpType.Counter64; } }
         public byte[] ToBytes() { return Ber.Tlv((byte)TypeCode, Ber.EncodeUnsigned(_value)); }
         public override string ToString() { return _value.ToString(CultureInfo.InvariantCulture); }
@@ -205,7 +197,6 @@ namespace Lextm.SharpSnmpLib
             if (raw == null || raw.Length != 4) throw new ArgumentException("an IpAddress has four octets", nameof(raw));
             _raw = (byte[])raw.Clone();
         }
-        public System.Net.IPAddress ToIPAddress() { return new System.Net.IPAddress(_raw); }
         public SnmpType TypeCode { get { return SnmpType.IPAddress; } }
         public byte[] ToBytes() { return Ber.Tlv((byte)TypeCode, _raw); }
         public override string ToString() { return string.Join(".", _raw.Select(b => b.ToString(CultureInfo.InvariantCulture))); }
@@ -215,7 +206,6 @@ namespace Lextm.SharpSnmpLib
     {
         private readonly byte[] _raw;
         public Opaque(byte[] raw) { _raw = (byte[])(raw ?? new byte[0]).Clone(); }
-        public byte[] GetRaw() { return (byte[])_raw.Clone(); }
         public SnmpType TypeCode { get { return SnmpType.Opaque; } }
         public byte[] ToBytes() { return Ber.Tlv((byte)TypeCode, _raw); }
         public override string ToString() { return BitConverter.ToString(_raw).Replace('-', ' '); }

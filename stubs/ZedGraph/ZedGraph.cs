@@ -36,12 +36,9 @@ namespace ZedGraph
     public struct XDate
     {
         public double XLDate;
-        public XDate(double oaDate) { XLDate = oaDate; }
         public XDate(DateTime dt) { XLDate = dt.ToOADate(); }
         public DateTime DateTime { get { return DateTime.FromOADate(XLDate); } }
         public static implicit operator double(XDate d) { return d.XLDate; }
-        public static implicit operator XDate(double d) { return new XDate(d); }
-        public string ToString(string format) { return DateTime.ToString(format); }
         public override string ToString() { return DateTime.ToString(); }
     }
 
@@ -71,7 +68,7 @@ namespace ZedGraph
 
     public class Legend { public bool IsVisible = true; }
     public class Chart { public Fill Fill = new Fill(Color.White); }
-    public class MajorGrid { public bool IsVisible; public Color Color = Color.LightGray; }
+    public class MajorGrid { public bool IsVisible; }
     public class MinorTic { public float Size = 2.5f; }
     public class MajorTic { public float Size = 5f; }
     public class Line { public bool IsVisible = true; public float Width = 1f; public Color Color; }
@@ -88,11 +85,10 @@ namespace ZedGraph
     {
         internal double min = 0, max = 1, step = 0.1;
         internal string format;
-        public bool MinAuto = true, MaxAuto = true, MajorStepAuto = true, FormatAuto = true;
+        public bool MinAuto = true, MaxAuto = true, MajorStepAuto = true;
         public double Min { get { return min; } set { min = value; MinAuto = false; } }
         public double Max { get { return max; } set { max = value; MaxAuto = false; } }
-        public double MajorStep { get { return step; } set { step = value; MajorStepAuto = false; } }
-        public string Format { get { return format; } set { format = value; FormatAuto = false; } }
+        public string Format { get { return format; } set { format = value; } }
     }
 
     public class Axis
@@ -103,7 +99,6 @@ namespace ZedGraph
         public MajorGrid MajorGrid = new MajorGrid();
         public MajorTic MajorTic = new MajorTic();
         public MinorTic MinorTic = new MinorTic();
-        public bool IsVisible = true;
 
         static readonly double[] dateSteps = {
             1 / 86400.0, 5 / 86400.0, 15 / 86400.0, 30 / 86400.0, 1 / 1440.0, 5 / 1440.0, 15 / 1440.0, 30 / 1440.0,

@@ -7,7 +7,7 @@ using DalleTro.RadioNetworkEngine;
 
 namespace mbrPropertyGrid
 {
-    public enum DropDownStyleType { DropDown, DropDownList, DROPDOWN = DropDown, DROPDOWNLIST = DropDownList }
+    public enum DropDownStyleType { DropDown, DropDownList, DROPDOWNLIST = DropDownList }
 
     /// <summary>A category header; items are attached to it by its key (PropertyGrid.CategoryAdd).</summary>
     public class PropertyItemCategory

@@ -11,7 +11,6 @@ namespace DalleTro.RadioNetworkEditor
     /// </summary>
     public class SpectrumScanView : UserControl
     {
-        private MainForm _mainForm;
         private BaseIpRadio _radio = null;
         private Label _label;
 
@@ -27,7 +26,6 @@ namespace DalleTro.RadioNetworkEditor
 
         public void Initialize(MainForm mainForm)
         {
-            _mainForm = mainForm;
         }
 
         /// <summary>

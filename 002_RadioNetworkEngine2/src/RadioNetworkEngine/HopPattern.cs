@@ -21,37 +21,25 @@ namespace DalleTro.RadioNetworkEngine
         public HopPattern(HopPatternType type, ushort seedOrCount, byte patternSize, ushort txFreq, ushort txBC, ushort rxBW, uint syncWord)
         {
             Type = type;
-            SeedOrCount = seedOrCount;
             PatternSize = patternSize;
             TxFreq = txFreq;
             ChSpace = txBC;
-            RxBW = rxBW;
-            SyncWord = syncWord;
         }
 
         public HopPattern(HopPatternType type, ushort seedOrCount, byte patternSize, ushort txFreq, ushort txBC, ushort rxBW, uint syncWord, uint rxFreq)
             : this(type, seedOrCount, patternSize, txFreq, txBC, rxBW, syncWord)
         {
-            RxFreq = rxFreq;
         }
 
         public HopPattern(HopPatternType type, byte patternSize, uint minRssi, uint maxRssi)
         {
             Type = type;
             PatternSize = patternSize;
-            MinRssi = minRssi;
-            MaxRssi = maxRssi;
         }
 
         public HopPatternType Type { get; private set; }
-        public ushort SeedOrCount { get; private set; }
         public byte PatternSize { get; private set; }
         public ushort TxFreq { get; private set; }
-        public ushort RxBW { get; private set; }
-        public uint SyncWord { get; private set; }
-        public uint RxFreq { get; private set; }
-        public uint MinRssi { get; private set; }
-        public uint MaxRssi { get; private set; }
         /// <summary>Channel spacing in kHz.</summary>
         public ushort ChSpace { get; private set; }
         public List<uint> Pattern { get { return m_pattern; } }

@@ -8,10 +8,8 @@ namespace DalleTro.RadioNetworkEngine
     {
         public RadioAttributeOption(string attributeName)
         {
-            AttributeName = attributeName;
         }
 
-        public string AttributeName { get; private set; }
         public string Display { get; set; }
         public string Value { get; set; }
 

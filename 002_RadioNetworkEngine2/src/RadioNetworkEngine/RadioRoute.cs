@@ -12,14 +12,12 @@ namespace DalleTro.RadioNetworkEngine
         public RadioRoute(ushort ua, ushort next, ushort prev, byte dist)
         {
             UA = ua;
-            Prev = prev;
             IpAddress = string.Empty;
             UpdateRoute(next, dist);
         }
 
         public ushort UA { get; private set; }
         public ushort Next { get; private set; }
-        public ushort Prev { get; private set; }
         public int Distance { get; private set; }
         public int Mode { get; set; }
         public string IpAddress { get; set; }

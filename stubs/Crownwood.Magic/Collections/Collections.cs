@@ -57,7 +57,6 @@ namespace Crownwood.Magic.Collections
         }
 
         public bool Contains(T value) => _items.Contains(value);
-        public int IndexOf(T value) => _items.IndexOf(value);
         public IEnumerator<T> GetEnumerator() => _items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
     }
@@ -78,16 +77,6 @@ namespace Crownwood.Magic.Collections
 
     public class TabPageCollection : NotifyingCollection<MagicTabPage>
     {
-        /// <summary>The first page with this title, or null.</summary>
-        public MagicTabPage this[string title]
-        {
-            get
-            {
-                foreach (MagicTabPage page in this)
-                    if (page.Title == title) return page;
-                return null;
-            }
-        }
     }
 
     public class ContentCollection : NotifyingCollection<Content>

@@ -18,8 +18,6 @@ namespace Crownwood.Magic.Controls
         private int _imageIndex = -1;
         internal TabControl Owner;
 
-        public TabPage() : this(string.Empty, null) { }
-        public TabPage(string title) : this(title, null) { }
 
         public TabPage(string title, System.Windows.Forms.Control control)
         {
@@ -60,14 +58,12 @@ namespace Crownwood.Magic.Controls
             get => _imageIndex;
             set { _imageIndex = value; Owner?.RefreshTabs(); }
         }
-
-        public bool Selected => Owner != null && Owner.SelectedTab == this;
     }
 
     /// <summary>Pages with a strip of tab headers (and an optional close button) on top or bottom.</summary>
     public class TabControl : Panel
     {
-        public enum VisualAppearance { MultiDocument, MultiForm, MultiBox }
+        public enum VisualAppearance { MultiDocument, MultiForm }
 
         private const int CloseWidth = 18;
         private readonly TabPageCollection _pages = new TabPageCollection();
@@ -138,12 +134,6 @@ namespace Crownwood.Magic.Controls
         {
             get => _hideTabsWhenSingle;
             set { _hideTabsWhenSingle = value; UpdateStrip(); }
-        }
-
-        public int SelectedIndex
-        {
-            get => _selected == null ? -1 : _pages.IndexOf(_selected);
-            set => SelectedTab = value >= 0 && value < _pages.Count ? _pages[value] : null;
         }
 
         public TabPage SelectedTab

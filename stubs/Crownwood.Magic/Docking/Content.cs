@@ -49,18 +49,6 @@ namespace Crownwood.Magic.Docking
             }
         }
 
-        public ImageList ImageList
-        {
-            get => _imageList;
-            set { _imageList = value; if (_page != null) _page.ImageList = value; }
-        }
-
-        public int ImageIndex
-        {
-            get => _imageIndex;
-            set { _imageIndex = value; if (_page != null) _page.ImageIndex = value; }
-        }
-
         /// <summary>Size used for the zone this content starts in (its width for left/right zones, its height for top/bottom ones).</summary>
         public Size DisplaySize { get; set; } = new Size(200, 200);
 

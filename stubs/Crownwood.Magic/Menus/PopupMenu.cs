@@ -15,10 +15,8 @@ namespace Crownwood.Magic.Menus
     /// <summary>One entry of a popup menu; the text "-" makes a separator.</summary>
     public class MenuCommand
     {
-        public MenuCommand() : this(string.Empty) { }
         public MenuCommand(string text) : this(text, null, -1, null) { }
         public MenuCommand(string text, EventHandler clickHandler) : this(text, null, -1, clickHandler) { }
-        public MenuCommand(string text, ImageList imageList, int imageIndex) : this(text, imageList, imageIndex, null) { }
 
         public MenuCommand(string text, ImageList imageList, int imageIndex, EventHandler clickHandler)
         {
@@ -42,13 +40,10 @@ namespace Crownwood.Magic.Menus
         public event EventHandler Click;
         /// <summary>Raised when the sub menu of this command is about to open.</summary>
         public event CommandHandler PopupStart;
-        /// <summary>Raised when the sub menu of this command has closed.</summary>
-        public event CommandHandler PopupEnd;
 
         public void PerformClick() => OnClick(EventArgs.Empty);
         public virtual void OnClick(EventArgs e) => Click?.Invoke(this, e);
         public virtual void OnPopupStart() => PopupStart?.Invoke(this);
-        public virtual void OnPopupEnd() => PopupEnd?.Invoke(this);
 
         internal Image GetImage()
         {
@@ -114,7 +109,6 @@ namespace Crownwood.Magic.Menus
                 {
                     MenuCommand parent = command;
                     item.DropDownOpening += (s, e) => parent.OnPopupStart();
-                    item.DropDownClosed += (s, e) => parent.OnPopupEnd();
                     AddItems(item.DropDownItems, command.MenuCommands, choose, images);
                 }
                 else
