@@ -80,7 +80,7 @@ namespace ZedGraph
         public Fill Fill = new Fill();
     }
 
-    /// <summary>Axis range and labelling. Setting Min/Max/MajorStep/Format turns off the matching auto flag.</summary>
+    /// <summary>Axis range and labelling. Setting Min/Max turns off the matching auto flag.</summary>
     public class Scale
     {
         internal double min = 0, max = 1, step = 0.1;
