@@ -79,6 +79,7 @@ namespace RadioStandIn
 
             while (Console.In.ReadLine() != null)
                 foreach (var c in configMe) Console.WriteLine(ConfigMe.Send(net, c.Item1, c.Item2));
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);   // input closed (started with &): the radios go on answering
             return 0;
         }
 
