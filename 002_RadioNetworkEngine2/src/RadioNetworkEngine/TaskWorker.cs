@@ -715,8 +715,9 @@ namespace DalleTro.RadioNetworkEngine
             SortedList settings = new SortedList();
             foreach (RadioAttribute attribute in radio.DynamicRadios.SelectMany(d => d.SubTemplate.RadioAttributes.Cast<RadioAttribute>()).Concat(radio.SubTemplate.RadioAttributes.Cast<RadioAttribute>()))
             {
-                if (!attribute.ReadOnly && GetValue(radio, attribute.AttributeName) != null)
-                    settings[attribute.AttributeName] = GetValue(radio, attribute.AttributeName);
+                string value = GetValue(radio, attribute.AttributeName);
+                if (!attribute.ReadOnly && value != null)
+                    settings[attribute.AttributeName] = value;
             }
             return settings;
         }
