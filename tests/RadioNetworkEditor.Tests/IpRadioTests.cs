@@ -280,9 +280,15 @@ namespace RadioNetworkEditor.Tests
         [Fact]
         public void ReadAndWriteAttributeInThePropertiesPaneReachTheRadio()
         {
-            using (new StandIn(Radios().Url))
+            // Tower on the sample sub-template with a writable integer, Radio_Channel, added
+            string sub = Path.Combine(dir, "Channel.ott.sub");
+            File.WriteAllText(sub, File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "IPRadio.ott.sub")).Replace("<RadioTemplateAttributes>",
+                "<RadioTemplateAttributes><Attribute Name=\"Radio_Channel\" Caption=\"Channel\" Type=\"0\" ReadOnly=\"false\" Category=\"02_Radio\" DefaultValue=\"6\" MinValue=\"1\" MaxValue=\"11\" getSNMP=\"1.3.6.1.4.1.32473.1.2.9.0\" />"));
+            Func<RadioNetwork, RadioNetwork> channel = n => { BaseIpRadio t = (BaseIpRadio)n.GetRadioNetworkObject("Tower"); t.SubTemplateFile = sub;
+                t.CustomizedAttributes.Add(new CustomizedAttribute("Radio_Channel", "6")); n.Save(); return n; };
+            using (new StandIn(channel(Radios()).Url))
             {
-                RadioNetwork campus = Open(Campus());
+                RadioNetwork campus = Open(channel(Campus()));
                 BaseIpRadio tower = (BaseIpRadio)campus.GetRadioNetworkObject("Tower");
                 mbrPropertyGrid.PropertyGrid grid = form._Property._PropertyGrid;
                 form._RadioNetworkPackExplorer._SelectObject(tower);
@@ -299,6 +305,14 @@ namespace RadioNetworkEditor.Tests
                 string name = string.Empty;
                 Assert.True(new SnmpInterface(tower, "public", "private", 2000).ReadAttribute(ref name, tower.IpAddress, "Radio_NetWork_Name"));
                 Assert.Equal("Harbour", name);
+
+                grid.SelectedItem = grid["Radio_Channel"];
+                Desk.Type(grid, "Radio_Channel", "9");
+                Ui.Get<ToolStripMenuItem>(form._Property, "writeAttributeToolStripMenuItem").PerformClick();
+
+                Assert.True(Desk.Ran(Ui.Get<List<RadioTask>>(form, "_radioTasks").Last()));
+                Assert.True(new SnmpInterface(tower, "public", "private", 2000).ReadAttribute(ref name, tower.IpAddress, "Radio_Channel"));
+                Assert.Equal("9", name);
             }
         }
 

@@ -856,6 +856,12 @@ namespace DalleTro.RadioNetworkEditor
                         BasePicoRadio pioRadio = SelectedObject as BasePicoRadio;
                         pioRadio.CustomizedAttribute[ValueKey] = value.ToString();
                     }
+                    else if (SelectedObject is BaseIpRadio)
+                    {
+                        CustomizedAttribute ipAttribute = (SelectedObject as BaseIpRadio).CustomizedAttributes.Find(a => a.AttributeName == ValueKey);
+                        if (ipAttribute != null)
+                            ipAttribute.Value = value.ToString();
+                    }
                 }
             }
         }
