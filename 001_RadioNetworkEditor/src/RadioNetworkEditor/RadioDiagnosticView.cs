@@ -1387,7 +1387,7 @@ namespace DalleTro.RadioNetworkEditor
                     else
                         rowHeadingRadio = lvi.SubItems[0].Text;
 
-                    if (rowHeadingRadio == nr.Radio && lvi.SubItems[1].Text == nr.Network)
+                    if (lvi.Tag == null && rowHeadingRadio == nr.Radio && lvi.SubItems[1].Text == nr.Network)
                     {
                         BaseIpRadio bir = null;
                         BaseRadio br = null;
