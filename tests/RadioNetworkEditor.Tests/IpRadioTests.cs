@@ -222,9 +222,12 @@ namespace RadioNetworkEditor.Tests
         [Fact]
         public void DiagnosticsPanePollsTheIpRadiosKeepsTheirHistoryAndChartsIt()
         {
+            string otd = Path.Combine(dir, "Pipeline.otd");   // the shipped sample, with its stand-in
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(StandIn).Assembly.Location), "Pipeline.otd"), otd);
             using (new StandIn(Radios().Url))
+            using (new StandIn(otd))
             {
-                RadioNetwork campus = Open(Campus(), TaskWorkerTests.SerialNetwork(dir));   // Plant's radios do not answer
+                RadioNetwork campus = Open(Campus(), RadioNetwork.LoadRadioNetwork(otd));
                 RadioDiagnosticView view = form._RadioDiagnosticView;
                 Ui.Get<Crownwood.Magic.Docking.DockingManager>(form, "_manager").Contents["Diagnostics"].BringToFront();   // shown, as a user has it
                 ListView list = Ui.Get<ListView>(view, "_listView");
@@ -235,16 +238,18 @@ namespace RadioNetworkEditor.Tests
                     interval.SelectedIndex = 1;   // every 5 seconds
                     RadioDiagnostic history = Ui.Get<RadioDiagnostic>(view, "m_rh");
                     Func<string, HistoricalData> rssi = id => history[new NetworkRadio("Campus", id, 0)].First(h => h.AttributeName == "Diag_RSSI");
-                    // the window resized all along: it answers, and the list fills, also after Plant's polls
+                    Func<string, string, string> cell = (id, column) => list.Items.Cast<ListViewItem>().Where(i => i.Tag == null && i.Text == id)
+                        .Select(i => i.SubItems[Ui.Get<ColumnHeader>(view, column).Index].Text).FirstOrDefault();   // the radio's own row
+                    // the window resized all along: it answers, and the list fills, also after Pipeline's polls
                     // (a window frozen in the list's updating state is let go after 80 s, to fail rather than hang)
                     bool froze = false;
                     using (new System.Threading.Timer(o => { froze = true; list.BeginInvoke((MethodInvoker)list.EndUpdate); }, null, 80000, Timeout.Infinite))
-                        Assert.True(Ui.WaitFor(() => { form.Width ^= 1; return history[new NetworkRadio("Plant", "Pump", 0)][0].Data.Count > 0
-                            && list.Items.Cast<ListViewItem>().Any(i => i.Text == "Tower" && i.SubItems[Ui.Get<ColumnHeader>(view, "colRssi").Index].Text == "-61"); }, 70),
-                            "the list was not filled");
+                        Assert.True(Ui.WaitFor(() => { form.Width ^= 1; return history[new NetworkRadio("Pipeline", "Well-7", 0)][0].Data.Count > 0
+                            && cell("Tower", "colRssi") == "-61"; }, 70), "the list was not filled");
                     Assert.False(froze, "the window froze");
                     Assert.True(Ui.WaitFor(() => rssi("Tower").Data.Any(d => d.Value == -61) && rssi("Dock").Data.Any(d => d.Value == -67), 60),
                         "no RSSI in the history");
+                    Assert.True(Ui.WaitFor(() => cell("Well-7", "colRssi") == "-71" && cell("Well-7", "colTemperature") == "41", 60), "Well-7's row was not filled");
 
                     form._RadioNetworkPackExplorer._SelectObject(campus.GetRadioNetworkObject("Dock"));
                     Ui.Get<ToolStripButton>(view, "toolStripButtonChart").PerformClick();
