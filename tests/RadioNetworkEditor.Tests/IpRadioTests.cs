@@ -433,7 +433,9 @@ namespace RadioNetworkEditor.Tests
             tower.Accessible = false;
             // mono cannot hand a web page to a browser here: Process.Start("http://127.0.0.2") fails and the program says so
             string error = null;
-            WhenErrorShown(text => error = text);
+            object selected = null;
+            // the listener waits on the error box, so the radio it selected is seen before the announced radio selects its network
+            WhenErrorShown(text => { error = text; selected = form._RadioNetworkPackExplorer._SelectedObject; });
 
             using (new StandIn(Radios(lanDevice: true).Url, "--configme", "0x91", tower.MacAddress, "--configme", "0x83", tower.MacAddress,
                 "--configme", "0x01", "00:0F:92:00:00:04"))
@@ -442,7 +444,7 @@ namespace RadioNetworkEditor.Tests
                 Assert.Equal(5000u, campus.RadioNetworkObjects.OfType<BaseIpRadio>().Single(r => r.MacAddress == "00:0F:92:00:00:04").SubTemplate.Id);
                 Assert.True(Ui.WaitFor(() => error != null, 30), "the web page was not asked for");
                 Assert.Contains("at DalleTro.RadioNetworkEditor.MainForm.LaunchWebUi", error);
-                Assert.Same(tower, form._RadioNetworkPackExplorer._SelectedObject);
+                Assert.Same(tower, selected);
                 Assert.Contains("Launch Web UI command received from 127.0.0.2", Ui.Get<RichTextBox>(form, "_messageBox").Text);
                 Assert.Equal("-61", Value(tower, "Carrier_RSSI"));
                 Assert.Equal("38", Value(tower, "Carrier_Core_Temp"));
