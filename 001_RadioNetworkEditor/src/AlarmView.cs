@@ -382,6 +382,8 @@ namespace DalleTro.RadioNetworkEditor
 						break;
 
 				}
+				m_Value = "";
+				DisableImageButtons();
 				UpdateFilterRule();
 			}
 
@@ -466,6 +468,11 @@ namespace DalleTro.RadioNetworkEditor
 				m_Network = "Network0IP";
 
 				ValidateNetworkInformation(m_Network);
+
+				if (String.IsNullOrEmpty(Convert.ToString(toolStripComboBoxFilter.SelectedItem)) || String.IsNullOrEmpty(Convert.ToString(toolStripComboBoxOperator.SelectedItem)) || String.IsNullOrEmpty(Convert.ToString(toolStripComboBoxValue.SelectedItem)) || String.IsNullOrEmpty(m_Radio) || String.IsNullOrEmpty(m_Network))
+				{
+					return;
+				}
 
 				m_filterRule = GenerateFilterRules(m_Radio, m_Network, m_Filter, m_Operator, m_Value);
 
