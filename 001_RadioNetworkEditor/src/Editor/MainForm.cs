@@ -391,8 +391,20 @@ namespace DalleTro.RadioNetworkEditor
             }
             foreach (RadioNetworkObject ro in deletedLinks)
             {
-                // Delete radio link
+                // Delete radio link and delete reference in Radio
                 radio.RadioNetwork.RadioNetworkObjects.Remove(ro);
+                foreach (RadioNetworkObject ron in radio.RadioNetwork.RadioNetworkObjects)
+                {
+                    if (ron is BaseIpRadio)
+                    {
+                        BaseIpRadio bir = ron as BaseIpRadio;
+                        for (int i = bir.Connectors[0].Links.Count - 1; i >= 0; i--)
+                        {
+                            if (bir.Connectors[0].Links[i].ID == ro.ID)
+                                bir.Connectors[0].Links.RemoveAt(i);
+                        }
+                    }
+                }
             }
 
 
