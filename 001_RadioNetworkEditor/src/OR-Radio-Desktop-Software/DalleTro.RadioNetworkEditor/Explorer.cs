@@ -62,7 +62,7 @@ namespace DalleTro.RadioNetworkEditor
 
                         // Show the data mask form and ask user for the new value
                         frmR = new frmRename("Change Data Mask", "Old Data Mask:", "New Data Mask:");
-                        frmR.Tag = m.CustomizedAttribute[radioAttribute.AttributeName];
+                        frmR.Tag = (m != null) ? m.CustomizedAttribute[radioAttribute.AttributeName] : null;
                         frmRes = frmR.ShowDialog();
 
                         if ((!(System.Windows.Forms.DialogResult.Cancel == frmRes)))
