@@ -32,6 +32,7 @@ namespace DalleTro.RadioNetworkEditor
         bool m_started = false;
         bool m_running = false;
         bool m_error = false;
+        bool m_closing = false;
 
         public frmNetworkMonitor(Form parent, RadioNetworkEngine.RadioNetwork radioNetwork)
 		{
@@ -56,6 +57,8 @@ namespace DalleTro.RadioNetworkEditor
             {
                 slStatus.Text = "Waiting for connection to Master...";
                 Application.DoEvents();
+                if (m_closing)
+                    break;
 
                 if (m_mainForm.BackgroundTaskRunning() || m_mainForm.ComInUse)
                 {
@@ -166,7 +169,7 @@ namespace DalleTro.RadioNetworkEditor
         {
             if (lvData.InvokeRequired)
             {
-                this.Invoke((MethodInvoker)delegate
+                this.BeginInvoke((MethodInvoker)delegate
                 {
                     OutputData(uaSource, uaDirect, seq, rssi, pktSize);
                 });
@@ -322,7 +325,13 @@ namespace DalleTro.RadioNetworkEditor
                 m_comport.DataReceived -= new SerialDataReceivedEventHandler(port_DataReceived);
             }
 
-            DisableSlaveInfoReporting();
+            try
+            {
+                DisableSlaveInfoReporting();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         private bool EnableSlaveInfoReporting()
@@ -334,7 +343,7 @@ namespace DalleTro.RadioNetworkEditor
             Thread.Sleep(30);
 
             int iBytes = m_comport.BytesToRead;
-            for (int i = 0; i < iBytes; i++)
+            for (int i = 0; i < Math.Min(256, iBytes); i++)
             {
                 retData[i] = (byte)m_comport.ReadByte();
             }
@@ -357,7 +366,7 @@ namespace DalleTro.RadioNetworkEditor
             Thread.Sleep(30);
 
             int iBytes = m_comport.BytesToRead;
-            for (int i = 0; i < iBytes; i++)
+            for (int i = 0; i < Math.Min(256, iBytes); i++)
             {
                 retData[i] = (byte)m_comport.ReadByte();
             }
@@ -527,6 +536,7 @@ namespace DalleTro.RadioNetworkEditor
         void frmNetworkMonitor_FormClosing(object sender, FormClosingEventArgs e)
         {
 			m_running = false;
+            m_closing = true;
             if(m_threadMonitor != null)
                 m_threadMonitor.Join(1000);
 
@@ -542,7 +552,8 @@ namespace DalleTro.RadioNetworkEditor
                     m_tcpclnt.Close();
             }
 
-            m_mainForm.ComInUse = false;
+            if (m_started)
+                m_mainForm.ComInUse = false;
         }
 
         void lvData_ColumnClick(object sender, ColumnClickEventArgs e)
