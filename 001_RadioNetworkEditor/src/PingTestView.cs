@@ -54,7 +54,7 @@ namespace DalleTro.RadioNetworkEditor
         {
             PingReply reply = e.Reply;
             PingObject po = e.UserState as PingObject;
-            if (reply.Status == IPStatus.Success)
+            if (e.Error == null && reply != null && reply.Status == IPStatus.Success)
             {
                 po.ReplyTime = reply.RoundtripTime;
             }
