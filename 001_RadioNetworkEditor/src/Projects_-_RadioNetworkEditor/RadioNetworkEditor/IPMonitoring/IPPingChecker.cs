@@ -130,8 +130,16 @@ namespace DalleTro.RadioNetworkEditor
 
             for (int ii = 0; ii < retry; ii++)
             {
-                PingReply pingReply = m_pingSender.Send(ipAddress, timeout, m_pingBuffer, m_pingOptions);
-                if (pingReply.Status == IPStatus.Success)
+                PingReply pingReply = null;
+                try
+                {
+                    pingReply = m_pingSender.Send(ipAddress, timeout, m_pingBuffer, m_pingOptions);
+                }
+                catch (PingException)
+                { }
+                catch (ArgumentException)
+                { }
+                if (pingReply != null && pingReply.Status == IPStatus.Success)
                 {
                     success = true;
                     break;
