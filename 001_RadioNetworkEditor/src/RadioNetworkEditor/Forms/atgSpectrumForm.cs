@@ -86,11 +86,14 @@ namespace DalleTro.RadioNetworkEditor
             btnRead.Enabled = false;
             lblStatus.Text = "Reading the hop pattern...";
             Application.DoEvents();
+            RadioInterfaceV6 uav = null;
+            bool opened = false;
             try
             {
-                RadioInterfaceV6 uav = new RadioInterfaceV6(rn);
+                uav = new RadioInterfaceV6(rn);
                 if (uav.OpenConnection())
                 {
+                    opened = true;
                     if (Login(uav))
                     {
                         HopPattern hopPattern = null;
@@ -110,6 +113,7 @@ namespace DalleTro.RadioNetworkEditor
                             }
                         }
                     }
+                    opened = false;
                     uav.CloseConnection();
                 }
                 else
@@ -118,6 +122,8 @@ namespace DalleTro.RadioNetworkEditor
             catch (Exception ex)
             {
                 lblStatus.Text = ex.Message;
+                if (opened)
+                    uav.CloseConnection();
             }
             btnRead.Enabled = true;
             this.Cursor = Cursors.Default;
