@@ -107,9 +107,15 @@ namespace DalleTro.RadioNetworkEditor
                     RadioInterfaceV6 uav = new RadioInterfaceV6(rn);
                     if (uav.OpenConnection())
                     {
-                        if (Login(uav))
-                            upgraded = uav.UpgradeRadio(RadioInterfaceV6.DIAG_PROTOCOL_CURRENT_UNIT, txtFile.Text, UpdateStatus, 1);
-                        uav.CloseConnection();
+                        try
+                        {
+                            if (Login(uav))
+                                upgraded = uav.UpgradeRadio(RadioInterfaceV6.DIAG_PROTOCOL_CURRENT_UNIT, txtFile.Text, UpdateStatus, 1);
+                        }
+                        finally
+                        {
+                            uav.CloseConnection();
+                        }
                     }
                 }
                 else
@@ -117,8 +123,14 @@ namespace DalleTro.RadioNetworkEditor
                     RadioInterface ri = new RadioInterface(rn);
                     if (ri.OpenConnection())
                     {
-                        upgraded = ri.UpgradeRadioInDiagProtocol(0, txtFile.Text, UpdateStatus);
-                        ri.CloseConnection();
+                        try
+                        {
+                            upgraded = ri.UpgradeRadioInDiagProtocol(0, txtFile.Text, UpdateStatus);
+                        }
+                        finally
+                        {
+                            ri.CloseConnection();
+                        }
                     }
                 }
             }
