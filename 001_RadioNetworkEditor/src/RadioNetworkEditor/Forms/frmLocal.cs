@@ -503,7 +503,7 @@ namespace DalleTro.RadioNetworkEditor
 									Thread.Sleep(20);
 									if (ri.ReadAttribute(ref tempValue, (ushort)nudUnitAddress.Value, attributeName))
 									{
-										if ((tempValue.Length > 0) && (tempValue == attributeValue))
+										if ((tempValue.Length > 0) && (tempValue.Trim('\0') == attributeValue.Trim('\0')))
 										{
 											needForceSave = false;
 											break;
@@ -521,7 +521,7 @@ namespace DalleTro.RadioNetworkEditor
 					ri.CloseConnection();
 				}
 			}
-			catch { }
+			catch { needForceSave = true; }
 
 			btnCancel.Visible = false;
 			btnRead.Enabled = btnWrite.Enabled = btnPoll.Enabled = btnFirmware.Enabled = btnAddToNetwork.Enabled = nudUnitAddress.Enabled = txtUnitAddress.Enabled = btnFactorySetting.Enabled = true;
@@ -584,7 +584,12 @@ namespace DalleTro.RadioNetworkEditor
 							uploadFailed = true;
 					}
 				}
-				catch { }
+				catch
+				{
+					uploadFailed = true;
+					btnRead.Enabled = btnWrite.Enabled = btnPoll.Enabled = btnFirmware.Enabled = btnAddToNetwork.Enabled = nudUnitAddress.Enabled = txtUnitAddress.Enabled = btnFactorySetting.Enabled = true;
+					this.Cursor = Cursors.Default;
+				}
 
 				if (uploadFailed)
 					MessageBox.Show("Firmware Upgrade Failed!", "Local Configuration");
@@ -593,6 +598,11 @@ namespace DalleTro.RadioNetworkEditor
 
 		private void UpdateStatus(string value)
 		{
+			if (InvokeRequired)
+			{
+				Invoke(new UpdateStatusCallbackType(UpdateStatus), value);
+				return;
+			}
 			toolStripStatus.Text = value;
 			System.Windows.Forms.Application.DoEvents();
 		}
@@ -762,7 +772,7 @@ namespace DalleTro.RadioNetworkEditor
 										toRead.Add(radioAttribute.AttributeName);
 								}
 
-								if (uav.ReadAttributes(Utils.ParseMac(txtUnitAddress.Text), toRead, new UpdateStatusCallbackType(UpdateStatus)))
+								if (uav.ReadAttributes(Utils.ParseMac((string)Invoke(new Func<string>(() => txtUnitAddress.Text))), toRead, new UpdateStatusCallbackType(UpdateStatus)))
 								{
 									foreach (string attributeName in toRead)
 										m_radio.CustomizedAttribute[attributeName] = uav.Attributes[attributeName] as string;
@@ -783,7 +793,7 @@ namespace DalleTro.RadioNetworkEditor
 							if (radioAttribute.getDIAG == "20" && radioAttribute.Category == "RC02")
 								toRead.Add(radioAttribute.AttributeName);
 						}
-						if (ri.ReadAttributes((ushort)nudUnitAddress.Value, toRead))
+						if (ri.ReadAttributes((ushort)(decimal)Invoke(new Func<decimal>(() => nudUnitAddress.Value)), toRead))
 						{
 							foreach (string attributeName in toRead)
 								m_radio.CustomizedAttribute[attributeName] = ri.RadioAttributes[attributeName] as string;
@@ -791,9 +801,9 @@ namespace DalleTro.RadioNetworkEditor
 						}
 						ri.CloseConnection();
 					}
-				}
-				catch { }
 
+				Invoke((MethodInvoker)delegate
+				{
 				for (int j = 0; j < propertyGrid.ItemsCount; j++)
 				{
 					mbrPropertyGrid.PropertyItemGeneric item = propertyGrid.GetItemByIndex(j);
@@ -827,6 +837,9 @@ namespace DalleTro.RadioNetworkEditor
 					}
 				}
 				propertyGrid.RefreshControl(true);
+				});
+				}
+				catch { }
 				Thread.Sleep(1000);
 
 			}
