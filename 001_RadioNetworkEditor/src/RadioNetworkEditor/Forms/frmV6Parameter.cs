@@ -81,9 +81,15 @@ namespace DalleTro.RadioNetworkEditor
                 RadioInterfaceV6 uav = new RadioInterfaceV6(m_radio.RadioNetwork);
                 if (uav.OpenConnection())
                 {
-                    if (m_mainForm.LoginCheck(uav))
-                        lblStatus.Text = operation(uav);
-                    uav.CloseConnection();
+                    try
+                    {
+                        if (m_mainForm.LoginCheck(uav))
+                            lblStatus.Text = operation(uav);
+                    }
+                    finally
+                    {
+                        uav.CloseConnection();
+                    }
                 }
             }
             catch (Exception ex)
