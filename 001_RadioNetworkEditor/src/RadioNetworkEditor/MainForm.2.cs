@@ -648,7 +648,7 @@ namespace DalleTro.RadioNetworkEditor
 				{
                     RadioNetwork radioNetwork = new RadioNetwork(fileUrl);
                     radioNetwork = RadioNetwork.LoadRadioNetwork(fileUrl);
-                    if(radioNetwork._RadioTemplate.RadioTemplateModelName == "IPSeries")
+                    if(radioNetwork != null && radioNetwork._RadioTemplate.RadioTemplateModelName == "IPSeries")
                     {
                         foreach (RadioNetwork rbn in _radionetworkPackExplorer._RadioNetworkPack.RadioNetworks)
                         {
