@@ -944,7 +944,7 @@ namespace DalleTro.RadioNetworkEditor
                                 }
 
                                 //fill up the remaining columns
-                                for (int i2 = ph.Count; i2 < 8; i2++)
+                                for (int i2 = phFragRadio.Count; i2 < 8; i2++)
                                 {
                                     AddDataViewItem(lvi, new HistoricalData(""), IMAGE_EMBEDDED);
                                 }
