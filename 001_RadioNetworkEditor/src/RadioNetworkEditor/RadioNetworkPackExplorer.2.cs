@@ -565,6 +565,7 @@ namespace DalleTro.RadioNetworkEditor {
                         else if (source is BaseIpRadio) {
                             var ipradio = source as BaseIpRadio;
                             var nodeInfo = dest as _NodeInfo;
+                            if (nodeInfo == null) return;
                             ipradio.SubFolder = nodeInfo.FolderPath;
                             _RefreshTreeView(nodeInfo.Tag as RadioNetwork);
                             var ms = _MainForm._GetRadioNetworkViewer(ipradio.RadioNetwork);
