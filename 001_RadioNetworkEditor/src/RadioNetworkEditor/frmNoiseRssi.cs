@@ -423,6 +423,7 @@ namespace DalleTro.RadioNetworkEditor
 
         private void frmNoiseRssi_FormClosing ( object sender , FormClosingEventArgs e )
             {
+            m_poll = false;
             m_mainForm.ComInUse = false;
             }
 
