@@ -344,7 +344,8 @@ namespace DalleTro.RadioNetworkEditor
                 }
 
             }
-            Modified = false;
+            if (nError == 0)
+                Modified = false;
         }
 
         // Saves a network as a new network file
