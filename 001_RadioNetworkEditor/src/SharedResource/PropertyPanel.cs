@@ -896,6 +896,11 @@ namespace DalleTro.RadioNetworkEditor
                     BaseRadio radio = SelectedObject as BaseRadio;
                     radio.CustomizedAttribute[ValueKey] = value.ToString();
                 }
+                else if (SelectedObject is BasePicoRadio)
+                {
+                    BasePicoRadio pioRadio = SelectedObject as BasePicoRadio;
+                    pioRadio.CustomizedAttribute[ValueKey] = value.ToString();
+                }
             }
         }
         private void _NetworkName_Changed(object sender, String value)
