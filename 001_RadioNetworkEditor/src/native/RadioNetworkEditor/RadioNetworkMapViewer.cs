@@ -787,7 +787,10 @@ namespace DalleTro.RadioNetworkEditor
                 }
                 else
                 {
-                    rssi = Utils.GetChildsRSSI((r as BaseRadio).CustomizedAttribute);
+                    if (r is BasePicoRadio)
+                        rssi = Utils.GetChildsRSSI((r as BasePicoRadio).CustomizedAttribute);
+                    else
+                        rssi = Utils.GetChildsRSSI((r as BaseRadio).CustomizedAttribute);
                     marker.ToolTipText += string.Format("\n{0} dBm from Childs (Average)", rssi == 0 ? "?" : string.Format("{0}", -rssi));
                 }
             }
@@ -1299,7 +1302,7 @@ namespace DalleTro.RadioNetworkEditor
                 {
                     if (SelectedArea.Contains(m.Position))
                     {
-                        if (!_radioNetwork.SelectedElements.Contains(m.Tag as BaseRadio))
+                        if (!_radioNetwork.SelectedElements.Contains(m.Tag as RadioNetworkObject))
                         {
                             AddSelectionMarker(m, false);
                         }
@@ -1426,6 +1429,7 @@ namespace DalleTro.RadioNetworkEditor
                             {
                                 mnu = pm.MenuCommands.Add(new MenuCommand(ipr.ID));
                                 mnu.PopupStart += new CommandHandler(menuCommand_PopupStart);
+                                menuItems.Clear();
                                 _MainForm._RadioNetworkPackExplorer._PopulateRadioPopMenu(ipr, menuItems);
                                 if (menuItems.Count > 0)
                                     mnu.MenuCommands.AddRange((MenuCommand[])menuItems.ToArray(typeof(MenuCommand)));
@@ -1743,6 +1747,7 @@ namespace DalleTro.RadioNetworkEditor
                 {
                     BaseRadio fromRadio = rno as BaseRadio;
                     BaseRadio toRadio = r as BaseRadio;
+                    if (fromRadio != null && toRadio != null)
                     foreach (DictionaryEntry item in fromRadio.CustomizedAttribute)
                     {
                         if ((string)item.Key != fromRadio.UnitAddressKey && (string)item.Key != fromRadio.RoamingAddressKey)
