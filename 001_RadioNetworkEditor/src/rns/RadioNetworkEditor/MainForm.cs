@@ -356,6 +356,7 @@ namespace DalleTro.RadioNetworkEditor
 
 				configMeHistory.Add(new ArrayList { macAddress, ipAddress, now});				
 
+				if (_radionetworkPackExplorer._RadioNetworkPack != null)
 				foreach (RadioNetwork rn in _radionetworkPackExplorer._RadioNetworkPack.RadioNetworks)
 				{
 					foreach (RadioNetworkObject rno in rn.RadioNetworkObjects)
@@ -400,7 +401,8 @@ namespace DalleTro.RadioNetworkEditor
 
 		private void copyToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			Clipboard.SetText(_messageBox.Text);
+			if (!string.IsNullOrEmpty(_messageBox.Text))
+				Clipboard.SetText(_messageBox.Text);
 		}
 
 		public bool WriteDescription(BaseIpRadio bir, string value)
@@ -519,7 +521,8 @@ namespace DalleTro.RadioNetworkEditor
 
 		private void pingCheckerCopyAllToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
-			Clipboard.SetText(_pingCheckerResult.Text);
+			if (!string.IsNullOrEmpty(_pingCheckerResult.Text))
+				Clipboard.SetText(_pingCheckerResult.Text);
 		}
 
 		private void pingCheckerClearToolStripMenuItem_Click(object sender, System.EventArgs e)
