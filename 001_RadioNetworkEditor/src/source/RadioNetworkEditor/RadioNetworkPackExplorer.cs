@@ -79,9 +79,9 @@ namespace DalleTro.RadioNetworkEditor
 				//creat link from master to repeaters
 				if (null != m && rs.Count > 0)
 				{
-					BaseLinkElement link = null;
 					foreach(BaseRadio br in rs)
 					{
+						BaseLinkElement link = null;
 						if (br is RepeaterRadio)
 						{
 							if (br.Connectors[1].Links.Count > 0)
@@ -584,7 +584,8 @@ namespace DalleTro.RadioNetworkEditor
 							{
 								rno.ID = id;
 								RadioNetworkMapViewer RNMV = _MainForm._GetRadioNetworkViewer(rno.RadioNetwork);
-								RNMV._UpdateRadioName(rno);
+								if (null != RNMV)
+									RNMV._UpdateRadioName(rno);
 								_RefreshTreeView(rno.RadioNetwork);
 								_RadioNetworkPackTree_AfterSelect(null, null);
 								(_Root.Tag as _NodeInfo).SetModified(true);
@@ -700,10 +701,12 @@ namespace DalleTro.RadioNetworkEditor
 				if(DialogResult.OK == f.ShowDialog())
 				{
 					RadioNetworkMapViewer RNMV = _MainForm._GetRadioNetworkViewer(rno.RadioNetwork);
-					RNMV._ReloadNetworkObjects();
+					if (null != RNMV)
+						RNMV._ReloadNetworkObjects();
 					_SetObjectPropertyValue(_SelectedObject);
 					_MainForm._Property._PropertyGrid.RefreshControl(true);
-					RNMV.ZoomAndCenterMarkers(null);
+					if (null != RNMV)
+						RNMV.ZoomAndCenterMarkers(null);
 				}
 			}
 		}
