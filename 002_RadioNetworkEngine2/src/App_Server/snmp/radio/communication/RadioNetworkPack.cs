@@ -138,19 +138,30 @@ namespace DalleTro.RadioNetworkEngine
         File.Move(fileName, oldFileName);
       }
 
+      XmlTextWriter writer = null;
       try
       {
-        XmlTextWriter writer = new XmlTextWriter(fileName, Encoding.UTF8);
+        writer = new XmlTextWriter(fileName, Encoding.UTF8);
         writer.Formatting = Formatting.Indented;
         writer.WriteStartDocument();
         doc.WriteTo(writer);
         writer.WriteEndDocument();
         writer.Close();
       }
-      catch(Exception ex)
+      catch(Exception)
       {
-        File.Move(oldFileName, fileName);
-        throw ex;
+        if (writer != null)
+        {
+          try { writer.Close(); }
+          catch(Exception) { }
+        }
+        if (File.Exists(oldFileName))
+        {
+          if (File.Exists(fileName))
+            File.Delete(fileName);
+          File.Move(oldFileName, fileName);
+        }
+        throw;
       }
     }
 
