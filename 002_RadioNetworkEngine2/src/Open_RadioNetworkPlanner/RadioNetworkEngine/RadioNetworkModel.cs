@@ -822,7 +822,7 @@ namespace DalleTro.RadioNetworkEngine
                         Assembly asm = null;
                         try
                         {
-                            asm = Assembly.LoadFrom(strAssembly);
+                            asm = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(strAssembly)));
                         }
                         catch (Exception)
                         {
@@ -1093,7 +1093,7 @@ namespace DalleTro.RadioNetworkEngine
                         Assembly asm = null;
                         try
                         {
-                            asm = Assembly.LoadFrom(strAssembly);
+                            asm = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(strAssembly)));
                         }
                         catch (Exception)
                         {
@@ -1706,6 +1706,22 @@ namespace DalleTro.RadioNetworkEngine
                         channeltableEle.Attributes.Append(attr);
                         temp_channel += 1;
                     }
+                }
+            }
+
+            // Freq Hop Table
+            if (_radiotemplate.UseUAV6 && !_radiotemplate.UseChannelMap)
+            {
+                XmlElement freqhoptableEles = doc.CreateElement(TAG_RADIONETWORK_FREQ_HOP_TABLE);
+                radionetworkEle.AppendChild(freqhoptableEles);
+
+                foreach (System.UInt32 hop_freq in this.freq_hop_table)
+                {
+                    XmlElement freqhoptableEle = doc.CreateElement(TAG_RADIONETWORK_FREQ_HOP_ENTRY);
+                    freqhoptableEles.AppendChild(freqhoptableEle);
+                    attr = doc.CreateAttribute(ATTR_RADIONETWORK_FREQ_HOP_FREQ);
+                    attr.Value = hop_freq.ToString();
+                    freqhoptableEle.Attributes.Append(attr);
                 }
             }
         }
