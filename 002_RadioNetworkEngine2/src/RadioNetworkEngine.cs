@@ -656,6 +656,10 @@ namespace DalleTro.RadioNetworkEngine
                 OctetString os = resp.Data as OctetString;
                 ret = os.ToString(Encoding.Default);
             }
+            else
+            {
+                ret = resp.Data.ToString();
+            }
 
             return true;
         }
