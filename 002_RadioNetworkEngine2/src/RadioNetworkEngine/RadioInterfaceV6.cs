@@ -182,6 +182,8 @@ namespace DalleTro.RadioNetworkEngine
 
 				try
 				{
+					if (tcpclnt.Client == null || !tcpclnt.Client.Connected)
+						tcpclnt = new TcpClient();
 					tcpclnt.Connect(port_str, port_num);
 
 					stm = tcpclnt.GetStream();
@@ -845,6 +847,9 @@ namespace DalleTro.RadioNetworkEngine
 			
 			for (int i = 0; i < 2; i++)
 			{
+				if (!retVal)
+					continue;
+
 				data = new byte[DEFAULT_PACKET_SIZE];
 				ConstructHeader(ref data, DIAG_PROTOCOL_CURRENT_UNIT, DIAG_PROTOCOL_CONTROL_REQ_ACK);
 
@@ -1880,7 +1885,7 @@ namespace DalleTro.RadioNetworkEngine
 			byte[] tmpBuf = new byte[bufferSize];
 			tmpBuf[0] = DIAG_PROTOCOL_CMD_WRITE;
 			tmpBuf[1] = parameterId;
-			Array.Copy(ASCIIEncoding.ASCII.GetBytes(value), 0, tmpBuf, 2, Math.Min(value.Length, parameterSize));
+			Array.Copy(ASCIIEncoding.ASCII.GetBytes(value), 0, tmpBuf, 2, (parameterSize == 0 ? value.Length : Math.Min(value.Length, parameterSize)));
 
 			byte[] data = ConstructRequest(ua, tmpBuf);
 
@@ -1911,7 +1916,8 @@ namespace DalleTro.RadioNetworkEngine
 			byte[] tmpBuf = new byte[bufferSize];
 			tmpBuf[0] = DIAG_PROTOCOL_CMD_WRITE;
 			tmpBuf[1] = parameterId;
-			Array.Copy(ASCIIEncoding.ASCII.GetBytes(value), 0, tmpBuf, 2, value.Length);
+			for (int i = 0; i + 1 < value.Length && 2 + i / 2 < bufferSize; i += 2)
+				tmpBuf[2 + i / 2] = Convert.ToByte(value.Substring(i, 2), 16);
 
 			byte[] data = ConstructRequest(ua, tmpBuf);
 
