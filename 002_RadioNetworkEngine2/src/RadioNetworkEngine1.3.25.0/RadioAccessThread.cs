@@ -89,7 +89,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			interface_object = new RadioInterface(m_radio_network);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			foreach (RadioNetworkObject vertex in m_radio_network.RadioNetworkObjects)
 			{
 				if (vertex is MasterRadio)
@@ -140,7 +143,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			interface_object = new RadioInterface(m_radio_network);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			ushort ua_unit = Convert.ToUInt16(m_radio.CustomizedAttribute[m_radio.UnitAddressKey]);
 			if (interface_object.IsDiagMode)
 			{
@@ -234,7 +240,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			interface_object = new RadioInterface(m_radio_network);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			UpdateCaption("Upload Global Settings to Local Radio...");
 			UpdateStatus("Query Local Radio UA..." + Environment.NewLine);
 			ushort ua_unit = interface_object.QueryCurrentUA();
@@ -337,7 +346,10 @@ namespace DalleTro.RadioNetworkEngine
 			Utils.PopulateCustomizedAttribute(temp_radio);
 			RadioInterface interface_object = new RadioInterface(m_radio.RadioNetwork);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			ushort ua_unit = interface_object.QueryCurrentUA();
 			UpdateCaption("Read Radio Settings from Radio #" + ua_unit.ToString() + "...");
 			UpdateStatus("Reading from the Local Unit..." + Environment.NewLine);
@@ -387,7 +399,10 @@ namespace DalleTro.RadioNetworkEngine
 			Utils.PopulateCustomizedAttribute(temp_radio);
 			RadioInterface interface_object = new RadioInterface(m_radio.RadioNetwork);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			ushort ua_unit = Convert.ToUInt16(m_radio.CustomizedAttribute[m_radio.UnitAddressKey]);
 			UpdateCaption("Read Radio Settings from Radio #" + ua_unit.ToString() + "...");
 			UpdateStatus("Reading from the Remote Unit..." + Environment.NewLine);
@@ -460,7 +475,10 @@ namespace DalleTro.RadioNetworkEngine
 			bool failed = false;
 			RadioInterface interface_object = new RadioInterface(m_radio.RadioNetwork);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			ushort ua_unit = interface_object.QueryCurrentUA();
 			UpdateCaption("Upload Radio Settings to Radio #" + ua_unit.ToString() + "...");
 			UpdateStatus("Programming the Local Unit..." + Environment.NewLine);
@@ -553,7 +571,10 @@ namespace DalleTro.RadioNetworkEngine
 			bool failed = false;
 			RadioInterface interface_object = new RadioInterface(m_radio.RadioNetwork);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			ushort ua_unit = Convert.ToUInt16((string)m_radio.CustomizedAttribute[m_radio.UnitAddressKey]);
 			if (ua_unit > 0)
 			{
@@ -598,7 +619,7 @@ namespace DalleTro.RadioNetworkEngine
 									Thread.Sleep(20);
 									if (interface_object.ReadAttribute(ref readback_value, ua_unit, parameter_key))
 									{
-										if ((readback_value.Length > 0) && (readback_value == parameter_value))
+										if ((readback_value.Length > 0) && (readback_value.Trim(new char[] { '\0' }) == parameter_value.Trim(new char[] { '\0' })))
 										{
 											failed = false;
 											break;
@@ -647,6 +668,7 @@ namespace DalleTro.RadioNetworkEngine
 			if (interface_object.OpenConnection() == false)
 			{
 				UpdateStatus("FAILED." + Environment.NewLine);
+				StopIndicator(null);
 			}
 			else
 			{
@@ -677,7 +699,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			RadioInterface interface_object = new RadioInterface(m_radio_network);
 			if (!interface_object.OpenConnection())
+			{
+				StopIndicator(null);
 				return;
+			}
 			UpdateStatus("Writing Repeaters...");
 			if (interface_object.SetRepeaters(current_ua, m_other_param))
 			{
@@ -710,7 +735,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			RadioInterface interface_object = new RadioInterface(m_radio_network);
 			if (!interface_object.OpenConnection())
+			{
+				StopIndicator(null);
 				return;
+			}
 			ushort current_ua = interface_object.QueryCurrentUA();
 			UpdateCaption("Read Frequency Tables from Radio #" + current_ua.ToString() + "...");
 			string version = "";
@@ -770,7 +798,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			RadioInterface interface_object = new RadioInterface(m_radio_network);
 			if (!interface_object.OpenConnection())
+			{
+				StopIndicator(null);
 				return;
+			}
 			UpdateCaption("Upload Frequency Tables to Radio #" + ua.ToString() + "...");
 			m_access_return = true;
 			if (m_access_return)
@@ -861,7 +892,7 @@ namespace DalleTro.RadioNetworkEngine
 			if (m_access_return)
 			{
 				UpdateStatus("Save Frequency Table for Radio #" + ua.ToString() + "...");
-				interface_object.SaveFreqTable(ua);
+				m_access_return = interface_object.SaveFreqTable(ua);
 				Thread.Sleep(3000);
 			}
 			interface_object.CloseConnection();
@@ -875,7 +906,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			RadioInterface interface_object = new RadioInterface(m_radio_network);
 			if (!interface_object.OpenConnection())
+			{
+				StopIndicator(null);
 				return;
+			}
 			UpdateCaption("Upload Frequency Tables to Local Radio...");
 			UpdateStatus("Query Local Radio UA..." + Environment.NewLine);
 			ushort ua = interface_object.QueryCurrentUA();
@@ -982,15 +1016,19 @@ namespace DalleTro.RadioNetworkEngine
 
 		public void ReadChannelTables()
 		{
-			m_access_return = true;
+			m_access_return = false;
 			if (m_radio_network == null)
 				return;
 			StartIndicator(null);
 			RadioInterface interface_object = new RadioInterface(m_radio_network);
 			if (!interface_object.OpenConnection())
+			{
+				StopIndicator(null);
 				return;
+			}
 			ushort current_ua = interface_object.QueryCurrentUA();
 			UpdateCaption("Read Channel Frequency Tables from Radio #" + current_ua.ToString() + "...");
+			m_access_return = true;
 			if (m_access_return)
 			{
 				UpdateStatus("Reading from the Local Unit..." + Environment.NewLine);
@@ -1029,7 +1067,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			RadioInterface interface_object = new RadioInterface(m_radio_network);
 			if (!interface_object.OpenConnection())
+			{
+				StopIndicator(null);
 				return;
+			}
 			UpdateCaption("Upload Channel Frequency Tables to Radio #" + ua.ToString() + "...");
 			m_access_return = true;
 			if (m_access_return)
@@ -1099,7 +1140,10 @@ namespace DalleTro.RadioNetworkEngine
 			StartIndicator(null);
 			RadioInterface interface_object = new RadioInterface(m_radio_network);
 			if (!interface_object.OpenConnection())
+			{
+				StopIndicator(null);
 				return;
+			}
 			UpdateCaption("Upload Channel Frequency Tables to Local Radio...");
 			UpdateStatus("Query Local Radio UA..." + Environment.NewLine);
 			ushort ua = interface_object.QueryCurrentUA();
@@ -1196,7 +1240,10 @@ namespace DalleTro.RadioNetworkEngine
 			bool failed = false;
 			RadioInterface interface_object = new RadioInterface(m_radio.RadioNetwork);
 			if (interface_object.OpenConnection() == false)
+			{
+				StopIndicator(null);
 				return;
+			}
 			UpdateCaption("Upload All Settings to Local Radio...");
 			UpdateStatus("Query Local Radio UA..." + Environment.NewLine);
 			ushort ua_radio = interface_object.QueryCurrentUA();
@@ -1450,7 +1497,7 @@ namespace DalleTro.RadioNetworkEngine
 				if (m_radio_network._RadioTemplate.UseChannelMap)
 				{
 					UpdateStatus("Reset Channel Frequency Tables...");
-					if (interface_object.ResetChannelTables(0))
+					if (!failed && interface_object.ResetChannelTables(0))
 					{
 						failed = false;
 						UpdateStatus("Succeed." + Environment.NewLine);
