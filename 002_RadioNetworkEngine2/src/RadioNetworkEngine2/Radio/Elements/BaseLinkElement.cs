@@ -65,7 +65,7 @@ public abstract class BaseLinkElement : RadioNetworkObject
         {
             if (value != null)
             {
-                if (connector1.Links.Contains(this))
+                if (connector1 != null && connector1.Links.Contains(this))
                     connector1.RemoveLink(this);
 
                 connector1 = value;
@@ -89,7 +89,7 @@ public abstract class BaseLinkElement : RadioNetworkObject
         {
             if (value != null)
             {
-                if (connector2.Links.Contains(this))
+                if (connector2 != null && connector2.Links.Contains(this))
                     connector2.RemoveLink(this);
 
                 connector2 = value;
