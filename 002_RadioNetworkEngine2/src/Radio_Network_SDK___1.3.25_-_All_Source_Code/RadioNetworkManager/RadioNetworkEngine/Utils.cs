@@ -346,9 +346,9 @@ namespace DalleTro.RadioNetworkEngine
                 {
                     if (parent.Parent == null)
                         break;
-                    if (parent.Parent.Parent == null)
+                    if (i == 0 && parent.Parent.Parent == null)
                         break;
-                    parent = parent.Parent.Parent;
+                    parent = (i == 0) ? parent.Parent.Parent : parent.Parent;
                 }
                 else
                 {
