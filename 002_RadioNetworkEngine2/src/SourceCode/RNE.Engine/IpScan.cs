@@ -42,6 +42,7 @@ namespace DalleTro.RadioNetworkEngine
             lock (lockObject)
             {
                 this.discoveryInfos = new List<DiscoveryInfo>();
+                timeup = timeup2 = timeup3 = timeup4 = timeup5 = false;
             }
 
             List<IPAddress> addresses = new List<IPAddress>();
