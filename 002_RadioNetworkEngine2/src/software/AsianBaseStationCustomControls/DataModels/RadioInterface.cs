@@ -142,6 +142,7 @@ namespace DalleTro.RadioNetworkEngine
                 
                 try
                 {
+                    if (tcpclnt.Client == null || !tcpclnt.Client.Connected) tcpclnt = new TcpClient();
                     tcpclnt.Connect(ip, port);
                     stm = tcpclnt.GetStream();
 
@@ -284,6 +285,7 @@ namespace DalleTro.RadioNetworkEngine
                             continue;
 
                         result = vectorValue;
+                        back = false;
                         for (int vectorIndex = 1; vectorIndex < vectorCount; vectorIndex++)
                         {
                             if (param + 1 >= bufferSize)
