@@ -162,9 +162,15 @@ namespace DalleTro.RadioNetworkEditor
                 RadioInterfaceV6 uav = new RadioInterfaceV6(m_radioNetwork);
                 if (uav.OpenConnection())
                 {
-                    if (m_mainForm.LoginCheck(uav))
-                        lblStatus.Text = operation(uav);
-                    uav.CloseConnection();
+                    try
+                    {
+                        if (m_mainForm.LoginCheck(uav))
+                            lblStatus.Text = operation(uav);
+                    }
+                    finally
+                    {
+                        uav.CloseConnection();
+                    }
                 }
             }
             catch (Exception ex)

@@ -48,9 +48,15 @@ namespace DalleTro.RadioNetworkEditor
                     RadioInterfaceV6 uav = new RadioInterfaceV6(m_radioNetwork);
                     if (uav.OpenConnection())
                     {
-                        if (m_mainForm.LoginCheck(uav))
-                            loaded = uav.LoadFactorySetting(Utils.ParseMac(m_mac), command, setting.Value);
-                        uav.CloseConnection();
+                        try
+                        {
+                            if (m_mainForm.LoginCheck(uav))
+                                loaded = uav.LoadFactorySetting(Utils.ParseMac(m_mac), command, setting.Value);
+                        }
+                        finally
+                        {
+                            uav.CloseConnection();
+                        }
                     }
                 }
                 else
@@ -58,8 +64,14 @@ namespace DalleTro.RadioNetworkEditor
                     RadioInterface ri = new RadioInterface(m_radioNetwork);
                     if (ri.OpenConnection())
                     {
-                        loaded = ri.LoadFactorySetting(m_ua, command, setting.Value);
-                        ri.CloseConnection();
+                        try
+                        {
+                            loaded = ri.LoadFactorySetting(m_ua, command, setting.Value);
+                        }
+                        finally
+                        {
+                            ri.CloseConnection();
+                        }
                     }
                 }
             }
