@@ -47,7 +47,8 @@ namespace DalleTro.RadioNetworkEditor
                         _RefreshTreeView(RadioNetwork);
 
                         RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(RadioNetwork);
-                        viewer._ReloadNetworkObjects();
+                        if (viewer != null)
+                            viewer._ReloadNetworkObjects();
                     }
                 }
             }
@@ -72,7 +73,8 @@ namespace DalleTro.RadioNetworkEditor
                         RadioNetwork = (node.Tag as RadioNetworkObject).RadioNetwork;
                         RadioNetwork.RemoveLinks(node.Tag as BaseIpRadio);
                         RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(RadioNetwork);
-                        viewer._ReloadNetworkObjects();
+                        if (viewer != null)
+                            viewer._ReloadNetworkObjects();
                     }
                 }
             }
@@ -313,7 +315,8 @@ namespace DalleTro.RadioNetworkEditor
                             {
                                 device.ID = strDeviceName;
                                 RadioNetworkMapViewer viewer = _MainForm._GetRadioNetworkViewer(device.RadioNetwork);
-                                viewer._UpdateRadioName(device);
+                                if (viewer != null)
+                                    viewer._UpdateRadioName(device);
                                 _RefreshTreeView(device.RadioNetwork);
                                 _RadioNetworkPackTree_AfterSelect(null, null);
 
