@@ -156,6 +156,10 @@ namespace RadioNetworkEditor.Tests
 
             Assert.Equal("Yard", tower.SubFolder);
             Assert.Same(desk.Folder("Yard"), desk.Node(tower).Parent);
+
+            RadioNetworkObject shed = desk.Radio("Field", "Shed");
+            Raise("_RadioNetworkPackTree_DragDrop", Dragged(shed, desk.Node(tower)));
+            Assert.Equal("Yard", shed.SubFolder);
         }
 
         [Fact]
