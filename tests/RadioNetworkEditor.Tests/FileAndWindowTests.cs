@@ -327,6 +327,7 @@ namespace RadioNetworkEditor.Tests
                     Assert.NotEmpty(box.Text);
                     Ui.Get<ToolStripMenuItem>(form, pane[2]).PerformClick();
                     Assert.Equal(string.Empty, box.Text);
+                    Ui.Get<ToolStripMenuItem>(form, pane[1]).PerformClick();
                 }
             });
         }
