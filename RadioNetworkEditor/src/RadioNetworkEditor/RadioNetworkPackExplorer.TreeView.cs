@@ -652,23 +652,23 @@ namespace DalleTro.RadioNetworkEditor
 
         public void _AddDiscoveredRadioNetworkObject(RadioNetwork radionetwork, RadioNetworkObject radionetworkObject)
         {
-            string _Namabarusaja = "";
+            string baseName = "";
 
             if ((radionetworkObject.ID == null) || (radionetworkObject.ID.Length == 0))
-                _Namabarusaja = radionetworkObject.GetType().Name.Replace("Radio", "").Replace("Base", "");
+                baseName = radionetworkObject.GetType().Name.Replace("Radio", "").Replace("Base", "");
             else
-                _Namabarusaja = radionetworkObject.ID;
+                baseName = radionetworkObject.ID;
 
             int n = 1;
 
-            string name = _Namabarusaja;
+            string name = baseName;
 
             if (!(radionetworkObject is MasterRadio))
                 if ((name == "Repeater") || (name == "Remote"))
-                    name = _Namabarusaja + n;
+                    name = baseName + n;
 
             if ((radionetworkObject is BaseIpRadio) || (radionetworkObject is BasePicoRadio))
-                name = _Namabarusaja + n;
+                name = baseName + n;
 
             while (true)
             {
@@ -683,7 +683,7 @@ namespace DalleTro.RadioNetworkEditor
                 }
                 if (!flag)
                     break;
-                name = _Namabarusaja + n;
+                name = baseName + n;
                 n++;
             }
             radionetworkObject.ID = name;
