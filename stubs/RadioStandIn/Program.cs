@@ -1,4 +1,4 @@
-// Stand-in for the radios (devices) of a network file, written for this project (issues 5 and 6). The radios are
+// Stand-in for the radios (devices) of a network file, written for this project. The radios are
 // devices and are not rebuilt; this plain stand-in plays those of one network file so the program's own code can
 // run against something real here. It keeps each radio's values in memory (the file's, then what the program
 // writes) and answers only on 127.0.0.0/8. The frame layouts follow the engine code (RadioInterface,
