@@ -86,35 +86,37 @@ namespace DalleTro.RadioNetworkEditor
             btnRead.Enabled = false;
             lblStatus.Text = "Reading the hop pattern...";
             Application.DoEvents();
-            RadioInterfaceV6 uav = null;
-            bool opened = false;
             try
             {
-                uav = new RadioInterfaceV6(rn);
+                RadioInterfaceV6 uav = new RadioInterfaceV6(rn);
                 if (uav.OpenConnection())
                 {
-                    opened = true;
-                    if (Login(uav))
+                    try
                     {
-                        HopPattern hopPattern = null;
-                        if (!uav.ReadHopPattern(ref hopPattern))
-                            lblStatus.Text = "Reading the hop pattern failed.";
-                        else
+                        if (Login(uav))
                         {
-                            lblStatus.Text = "Reading the noise levels...";
-                            Application.DoEvents();
-                            byte[] noise = uav.ProcessNoiseRssi(RadioInterfaceV6.DIAG_PROTOCOL_CURRENT_UNIT, 0, 0);
-                            if (noise == null)
-                                lblStatus.Text = "Reading the noise levels failed.";
+                            HopPattern hopPattern = null;
+                            if (!uav.ReadHopPattern(ref hopPattern))
+                                lblStatus.Text = "Reading the hop pattern failed.";
                             else
                             {
-                                DrawSpectrum(hopPattern, noise);
-                                lblStatus.Text = hopPattern.ToString();
+                                lblStatus.Text = "Reading the noise levels...";
+                                Application.DoEvents();
+                                byte[] noise = uav.ProcessNoiseRssi(RadioInterfaceV6.DIAG_PROTOCOL_CURRENT_UNIT, 0, 0);
+                                if (noise == null)
+                                    lblStatus.Text = "Reading the noise levels failed.";
+                                else
+                                {
+                                    DrawSpectrum(hopPattern, noise);
+                                    lblStatus.Text = hopPattern.ToString();
+                                }
                             }
                         }
                     }
-                    opened = false;
-                    uav.CloseConnection();
+                    finally
+                    {
+                        uav.CloseConnection();
+                    }
                 }
                 else
                     lblStatus.Text = string.Empty;
@@ -122,8 +124,6 @@ namespace DalleTro.RadioNetworkEditor
             catch (Exception ex)
             {
                 lblStatus.Text = ex.Message;
-                if (opened)
-                    uav.CloseConnection();
             }
             btnRead.Enabled = true;
             this.Cursor = Cursors.Default;
