@@ -861,7 +861,7 @@ namespace DalleTro.RadioNetworkEngine
             foreach (CustomizedAttribute ca in s.CustomizedAttributes)
             {
                 if (t.RadioNetwork.CustomizedAttribute.ContainsKey(ca.AttributeName))
-                    t.RadioNetwork.CustomizedAttribute[ca.AttributeName] = ca;
+                    t.RadioNetwork.CustomizedAttribute[ca.AttributeName] = ca.Value;
                 else
                     t.CustomizedAttributes.Add(ca);
             }
