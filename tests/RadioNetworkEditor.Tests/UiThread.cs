@@ -15,7 +15,7 @@ namespace RadioNetworkEditor.Tests
     /// thread kept for the whole run, which uses WinForms first, as the program's main thread does. Mono's WinForms
     /// posts every BackgroundWorker completion and BeginInvoke to the thread that first made its synchronization
     /// context; when a run began with an engine task (its wait message is a form made on the worker's pool thread),
-    /// or xunit went on to another pool thread, no task, scan or ping of a later test ever completed.
+    /// no task, scan or ping of a later test ever completed. One thread also holds if xunit goes on to another pool thread.
     /// </summary>
     [XunitTestCaseDiscoverer("RadioNetworkEditor.Tests.UiFactDiscoverer", "RadioNetworkEditor.Tests")]
     public sealed class FactAttribute : Xunit.FactAttribute { }
